@@ -1,0 +1,70 @@
+using UnityEngine;
+
+public class FrontalForThorn : InteractableSkill
+{
+    private const int StartingCooldown = 13;
+
+    protected override void ActivateThis(bool fromLoad)
+    {
+        base.ActivateThis(fromLoad);
+
+        MaxUpgrades = 10;
+        Cooldown = StartingCooldown - whichUpgrade;
+    }
+
+    protected override void OnUpgrade()
+    {
+        Cooldown = StartingCooldown - whichUpgrade;
+    
+        if (!isSet())
+        {
+            return;
+        }
+        
+        setAbility.UpgradeAbility(Cooldown);
+    }
+
+    protected override int getMaxUpgrades()
+    {
+        return 10;
+    }
+
+    public override string getName()
+    {
+        return "Thorn out";
+    }
+
+    public override string getToolTipUpgrade()
+    {
+        if (isMaxxed())
+        {
+            return "\nCooldown: " + Cooldown + "\nFully Upgraded!";
+        }
+        return "Cooldown: " + Cooldown + "\nOn Upgrade: \nCooldown: " + Cooldown + " > " + (Cooldown - 1);
+    }
+
+    public override string getToolTip()
+    {
+        return
+            "Put all spikes out of your body resulting in a frontal that deals damage based on how many thorn stacks you have";
+    }
+
+    private void Update()
+    {
+        if (!isActive)
+        {
+            return;
+        }
+        
+        if (!setAbility.getOnCooldown() && Input.GetKeyDown(_keyCode))
+        {
+            ThornFrontal();
+            setAbility.SetOnCooldown();
+        }
+    }
+
+    private void ThornFrontal()
+    {
+        ThornosManager.instance.FrontalForStacks(Playerstats.getDmg());
+    }
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+// This portal is a bit funky, but that comes from its quick implementation
+// basically checks if the player can port, which only works after 
+// BigDungeonManager references the script.
+
+internal class BigDungeonLeavePortal : MonoBehaviour
+{
+    public BigDungeonManager bdM;
+    bool canPort = false;
+
+    private void OnTriggerEnter2D(Collider2D col)
+    {
+        if (col.tag == "Player")
+        {
+            bdM.pressEToPort.gameObject.SetActive(true);
+            canPort = true;
+        }
+    }
+
+    private void Update()
+    {
+        if (!canPort)
+        {
+            return;
+        }
+        if (Input.GetKeyDown(KeyCode.E))
+        {
+            GameManager.instance.Player.position = bdM.afterPortLocation.position;
+        }
+    }
+
+    private void OnTriggerExit2D(Collider2D other)
+    {
+        if(other.tag == "Player")
+        {
+            bdM.pressEToPort.gameObject.SetActive(false);
+            canPort = false;
+        }
+    }
+}

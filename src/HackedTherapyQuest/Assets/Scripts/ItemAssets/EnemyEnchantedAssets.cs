@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class EnemyEnchantedAssets : MonoBehaviour
+{
+    public static EnemyEnchantedAssets Instance { get; private set; }
+    public Transform BuffingAura;
+    public Transform IncreasingPuddle;
+    public Transform MagicBubble;
+
+    [SerializeField]
+    public Transform StunSnareEnchantPf;
+    [SerializeField]
+    public Transform VoidPortalPf;
+    [SerializeField]
+    public Transform EmptyPfForBehaviours;
+    [SerializeField]
+    public Transform VoidPortalProjectile;
+
+    [SerializeField]
+    public Transform EnchantPf;
+    [SerializeField]
+    public Transform HealingAura;
+    [SerializeField]
+    public Transform FireLine;
+    [SerializeField]
+    public Transform ExplosiveArea;
+
+    [SerializeField]
+    public Transform DamageBubble;
+    [SerializeField]
+    public Transform Hook;
+
+    public Sprite[] Sprites;
+    private void Awake()
+    {
+        Instance = this;
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EntitiesAssets : MonoBehaviour
+{
+    public static EntitiesAssets instance { get; private set; }
+
+    private void Awake()
+    {
+        instance = this;
+    }
+
+    [SerializeField]
+    public List<Sprite> Pets = new List<Sprite>();
+
+    [SerializeField]
+    public List<Sprite> NecroMancerSkeleton = new List<Sprite>();
+
+    [SerializeField]
+    public List<Sprite> deadEnemies = new List<Sprite>();
+    public Sprite DeadDruideSprite;
+    public Sprite DeadShadowSprite;
+    public Sprite BlurredShadowSprite;
+    public Sprite normalShadowSprite;
+    public Sprite vulcanicFireProjectileDecay;
+
+    public Sprite PlayerDeadSprite;
+    public Sprite PlayerNotDeadSprite;
+
+    public Transform skeletonAttackPf;
+
+    public Transform NoInputStompPf;
+}
