@@ -23,7 +23,7 @@ public class BeforeGameStart : MonoBehaviour
         {
             using (WebClient client = new WebClient())
             {
-                var GetVersion = await client.DownloadStringTaskAsync("https://updates.example/Version.txt");
+                var GetVersion = await client.DownloadStringTaskAsync((System.Environment.GetEnvironmentVariable("UPDATES_URL") ?? "https://updates.example/") + "Version.txt");
                 var variable = GetVersion.Split(char.Parse(".")); // majorNumber.subnumber.subsubnumber
 
                 Version v = new Version(System.Convert.ToInt32(variable[0]), System.Convert.ToInt32(variable[1]), System.Convert.ToInt32(variable[2]));
@@ -57,7 +57,7 @@ public class BeforeGameStart : MonoBehaviour
         {
             using (WebClient client = new WebClient())
             {
-                var versionStateText = await client.DownloadStringTaskAsync("https://updates.example/CheckStatus.txt");
+                var versionStateText = await client.DownloadStringTaskAsync((System.Environment.GetEnvironmentVariable("UPDATES_URL") ?? "https://updates.example/") + "CheckStatus.txt");
                 var versionState = System.Convert.ToInt32(versionStateText);
                 switch (versionState)
                 {

@@ -31,7 +31,7 @@ public class CantConnectScreen : MonoBehaviour
         {
             using (WebClient client = new WebClient())
             {
-                var versionStateText = await client.DownloadStringTaskAsync("https://updates.example/CheckStatus.txt");
+                var versionStateText = await client.DownloadStringTaskAsync((System.Environment.GetEnvironmentVariable("UPDATES_URL") ?? "https://updates.example/") + "CheckStatus.txt");
                 var versionState = System.Convert.ToInt32(versionStateText);
                 switch (versionState)
                 {

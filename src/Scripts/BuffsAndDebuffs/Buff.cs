@@ -216,6 +216,7 @@ public class Buff : MonoBehaviour, IResetable, IPausable
     }
     void forSaveAfter(bool y)
     {
+        alreadyDestroyed = false;
         SetBuffsAgain();
     }
     void BeforeDestroy()

@@ -62,6 +62,12 @@ public class QuestsManager : MonoBehaviour, ILoadSave
 
         switch (Quests)
         {
+            case 0:
+                addQuest(new StartQuest("Into the dark side", "Go through the portal in town and enter the dungeon", getRandomBounty(bounties)));
+                addQuest(new TalkToNpcQuest("Meet Iwan", "Talk to Iwan at the quests table", getRandomBounty(bounties), 0));
+                addQuest(new TalkToNpcQuest("Visit Eestab", "Talk to Eestab at his shop", getRandomBounty(bounties), 1));
+                addQuest(new TalkToNpcQuest("A fresh start", "Talk to the reset npc in town", getRandomBounty(bounties), 2));
+                break;
             case 3:
                 string QuestName = "Mining for Iwan";
                 string QuestDescription = "Mine 10 stones and deliver them to the quests table";
@@ -186,6 +192,7 @@ public class QuestsManager : MonoBehaviour, ILoadSave
     private void Start()
     {
         _inventory = GameManager.instance.Player.GetComponent<PlayerInventory>();
+        if (!loaded) QuestsManaging(0);
     }
     public void addQuest(Quest quest)
     {
@@ -310,6 +317,7 @@ public class QuestsManager : MonoBehaviour, ILoadSave
 
     public void LoadData(DataToLoadSave data)
     {
+        loaded = true;
         QuestsDone = data.QuestsDone;
         for (int i = 0; i < data.questList.Count; i++)
         {

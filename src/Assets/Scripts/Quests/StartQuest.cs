@@ -12,6 +12,9 @@ public class StartQuest : Quest
         Portal.OnEnter += ChangeEnteredDungeon;
     }
 
+    [OnDeserialized]
+    private void OnLoad(StreamingContext context) => Portal.OnEnter += ChangeEnteredDungeon;
+
     private void ChangeEnteredDungeon()
     {
         enteredDungeon = true;

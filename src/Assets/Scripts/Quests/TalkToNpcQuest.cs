@@ -15,6 +15,9 @@ public class TalkToNpcQuest : Quest
         _npcId = npc_id;
     }
 
+    [OnDeserialized]
+    private void OnLoad(StreamingContext context) => SpeechBubbleTrigger.triggered += ChangeTalkedToNpc;
+
     private void ChangeTalkedToNpc(int _npcId)
     {
         if (this._npcId == _npcId)

@@ -43,7 +43,7 @@ public class Table : MonoBehaviour
     {
         this.isActive = !isActive;
 
-        GameManager.instance.LockShoot(isActive);
+        GameManager.instance.LockShoot(this.isActive);
 
         this.PressETo.gameObject.SetActive(!this.isActive);
         this.UiObject.gameObject.SetActive(this.isActive);

@@ -1,0 +1,5 @@
+public interface ILoadSave
+{
+    void LoadData(DataToLoadSave data);
+    void SaveData(ref DataToLoadSave data);
+}

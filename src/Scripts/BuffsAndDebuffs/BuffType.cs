@@ -1,0 +1,10 @@
+public enum BuffType
+{
+    Damage,
+    Shield,
+    Heal,
+    Immortal,
+    Thorn,
+    Movementspeed,
+    Lifesteal,
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the game as the host does: a fresh save folder, the scenes registered in build order,
+// the update-server stand-in on loopback, and the log kept for asserts.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "wedontos-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly List<string> Log = new List<string>();
+    HttpListener server;
+    static int nextPort = 18700 + Environment.ProcessId % 500 * 20;
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(SaveFolder);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveFolder);
+        Engine.ClearScenes();
+        Engine.Log += Log.Add;
+        SceneBuilder.RegisterAll();
+    }
+
+    // The update-server stand-in answering with that status and version.
+    protected void Server(string status, string version = "1.2.3")
+    {
+        server?.Stop();
+        string port = (nextPort++).ToString();
+        server = UpdateServer.Serve(port, status, version);
+        Environment.SetEnvironmentVariable("UPDATES_URL", "http://127.0.0.1:" + port + "/");
+    }
+
+    // No server listening at the address the game asks.
+    protected void NoServer()
+    {
+        server?.Stop();
+        Environment.SetEnvironmentVariable("UPDATES_URL", "http://127.0.0.1:" + (nextPort++) + "/");
+    }
+
+    protected static GameObject Find(string name) =>
+        Engine.Objects().Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault()
+        ?? throw new ArgumentException("no object named " + name);
+
+    protected static bool Shown(string name) => Engine.Objects().Any(g => g.name == name && g.activeInHierarchy);
+
+    protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    protected string SaveFile(string name) => Path.Combine(SaveFolder, name);
+
+    protected IEnumerable<string> Problems => Log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error"));
+
+    public void Dispose()
+    {
+        Engine.Log -= Log.Add;
+        Engine.ClearScenes();
+        server?.Stop();
+        try { Directory.Delete(SaveFolder, true); } catch (IOException) { }
+    }
+}
