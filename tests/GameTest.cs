@@ -21,9 +21,16 @@ public abstract class GameTest : IDisposable
     {
         Directory.CreateDirectory(SaveFolder);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveFolder);
-        Engine.ClearScenes();
         Engine.Log += Log.Add;
+        Restart();
+    }
+
+    // A new start of the game: nothing loaded, the scenes registered in build order.
+    protected void Restart()
+    {
+        Engine.ClearScenes();
         SceneBuilder.RegisterAll();
+        Log.Clear();
     }
 
     // The update-server stand-in answering with that status and version.

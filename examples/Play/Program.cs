@@ -59,10 +59,14 @@ public static class Play
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
     static KeyCode Key(string s) => (KeyCode)Enum.Parse(typeof(KeyCode), s, true);
 
-    // The object of that name, active ones first.
-    static GameObject Find(string name) =>
-        Engine.Objects().Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault()
-        ?? throw new ArgumentException("no object named " + name);
+    // The object of that name, active ones first; NAME#2 is the second of that name (clones share a name).
+    static GameObject Find(string name)
+    {
+        var parts = name.Split('#');
+        int nth = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+        return Engine.Objects().Where(g => g.name == parts[0]).OrderBy(g => g.activeInHierarchy ? 0 : 1).Skip(nth - 1).FirstOrDefault()
+            ?? throw new ArgumentException("no object named " + name);
+    }
 
     static void Show()
     {

@@ -533,6 +533,7 @@ public class ShortCutItem : MonoBehaviour, IResetable, ILoadSave
         LastSlot = TempSlot;
         if (TempSlot != -1)
         {
+            itemInShortCut = _inventory.slots[TempSlot]; // the item found (a loaded shortcut has only the type; a weapon's sprite needs more)
             SetImage(true);
             return;
         }
@@ -540,6 +541,7 @@ public class ShortCutItem : MonoBehaviour, IResetable, ILoadSave
         TempSlot = _inventory.containsItemEquip(itemInShortCut);
         if (TempSlot != -1)
         {
+            itemInShortCut = _inventory.ListOfEquipment[TempSlot];
             SetImage(true);
             return;
         }

@@ -133,7 +133,7 @@ public class BeforeGameStart : MonoBehaviour
 
         public string getVersion()
         {
-            return versionNumber + "." + versionSubNumber + versionSubSubNumber;
+            return versionNumber + "." + versionSubNumber + "." + versionSubSubNumber;
         }
     }
 

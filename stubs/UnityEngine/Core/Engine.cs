@@ -29,6 +29,7 @@ namespace UnityEngine
         // host-side (tests): forget registered scenes and every object, time, input and queued work.
         public static void ClearScenes()
         {
+            Loop.Run(Loop.Pump); // replies still on their way come back first, so none lands in what comes next
             Loop.Run(() => { foreach (var go in s_Objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(go, true); });
             s_Objects.Clear(); s_Behaviours.Clear(); s_Scenes.Clear(); s_Destroy.Clear(); s_TapRelease.Clear();
             Coroutine.Clear(); Physics2D.Clear(); Loop.Clear(); Time.Reset(); Input.Reset();

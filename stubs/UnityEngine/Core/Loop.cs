@@ -16,7 +16,11 @@ namespace UnityEngine
         public override void Post(SendOrPostCallback d, object state) => m_Queue.Add((d, state));
         public override void Send(SendOrPostCallback d, object state) => d(state);
         public override void OperationStarted() => Interlocked.Increment(ref m_Operations);
-        public override void OperationCompleted() => Interlocked.Decrement(ref m_Operations);
+        public override void OperationCompleted()
+        {
+            Interlocked.Decrement(ref m_Operations);
+            m_Queue.Add((_ => { }, null)); // wakes a Pump waiting for the last operation
+        }
         public override SynchronizationContext CreateCopy() => this;
 
         // Runs host-called engine work with the engine's context installed on the calling thread.

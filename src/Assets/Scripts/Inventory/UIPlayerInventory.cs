@@ -31,6 +31,7 @@ public class UIPlayerInventory : MonoBehaviour
         for (int i = 0; i < inventory.slots.Count; i++)
         {
             DragDrop slot = Instantiate(ItemAssets.Instance.ItemUiPf, SlotsContainer).GetComponent<DragDrop>();
+            slot.name = "InventorySlot" + i; // unique names, as the host addresses the slots
             slot.ComingFromSlot = i;
             slot.FromInventory = true;
             itemSlots.Add(slot);
