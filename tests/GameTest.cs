@@ -49,6 +49,15 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("UPDATES_URL", "http://127.0.0.1:" + (nextPort++) + "/");
     }
 
+    // The Game scene, entered as the start screen does once a name and a class are saved.
+    protected void StartGame(string classString = "Rogue")
+    {
+        File.WriteAllText(SaveFile(GameManager.saveNameFile), "Hero");
+        File.WriteAllText(SaveFile(GameManager.whichClassFile), classString);
+        Engine.LoadScene("Game");
+        Engine.Step();
+    }
+
     protected static GameObject Find(string name) =>
         Engine.Objects().Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault()
         ?? throw new ArgumentException("no object named " + name);

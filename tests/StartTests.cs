@@ -114,10 +114,7 @@ public class GameStartTests : GameTest
     [InlineData("Thorn", 4, typeof(ThornosManager), typeof(ThornStack))]
     public void GameBuildsTheChosenClassSkillTree(string classString, int whichClass, System.Type manager, System.Type firstAbility)
     {
-        File.WriteAllText(SaveFile(GameManager.saveNameFile), "Hero");
-        File.WriteAllText(SaveFile(GameManager.whichClassFile), classString);
-        Engine.LoadScene("Game");
-        Engine.Step();
+        StartGame(classString);
 
         Assert.Equal(whichClass, GameManager.instance.whichClass);
         var tree = Find("SkillTreeNpc");
