@@ -6,6 +6,7 @@ using static SceneBuilder;
 // The dungeon, around (60,0). What a player reaches:
 //   (60,-2)    where the town's Portal (its child 0) and every level portal bring the player
 //   (60,0.5)   EnemySpawnCenter: the level's enemies spawn within 1 of it (they see the player from 1.5)
+//   x < 58 and x > 62 (y -5..4): the room's walls DungeonWallLeft, DungeonWallRight (tag "Collision")
 //   (59..60,3) and (59..60,-4): the door tiles (DungeonTilemap); DungeonLevelManager (60,3) holds the door barrier collider
 //   near the player when a level is cleared: AfterPortalNormal(Clone), AfterPortalNormal2(Clone), AfterPortalHard(Clone)
 //   (walk into one, or `goto` it, for the next level; the hard one spawns twice the enemies)
@@ -89,6 +90,14 @@ public static partial class GameScene
         var changeLvl = Add<ChangeDungeonLvlManager>(levels, "TileMapToChangeTiles", tilemap, "closedDoorTileTop", top,
             "closedDoorTileBot", bot, "TopDoors", topDoors, "BotDoors", botDoors, "DungeonPortals", portals);
         Set(Managers.GetComponent<ItemsScript>(), "_changeDungeonLvlManager", changeLvl); // the potion of changing
+
+        // The room's side walls, rock 2 thick (tag "Collision": the spear's run and the whip's fire trail end there).
+        foreach (float x in new[] { 57f, 63f })
+        {
+            var wall = Obj(x < 60 ? "DungeonWallLeft" : "DungeonWallRight", new Vector3(x, -0.5f, 0));
+            wall.tag = "Collision";
+            wall.AddComponent<BoxCollider2D>().size = new Vector2(2, 9);
+        }
 
         Add<EnemyManager>(Obj("EnemyManager", new Vector3(60, 0.5f, 0)), "EnemyProjectilesContainer", projectiles.transform,
             "enemiesPf", new[] { skeleton.transform, shadow.transform, noInput.transform }, "spawnCenter", spawnCenter.transform,

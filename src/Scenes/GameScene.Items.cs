@@ -116,10 +116,22 @@ public static partial class GameScene
         var whipAbility = Obj("WhipAbility");
         Add<WhipAbility>(whipAbility, "FireTrailPf", Engine.MakePrefab(trail).transform);
 
+        // the spear runs with the catcher in front (its up toward the mouse) and spins around the player at a wall
+        var catcher = Obj("EnemiesCatcher");
+        catcher.AddComponent<SpriteRenderer>().sprite = Art("SpearRun");
+        ItemsBox(catcher, new Vector2(0.2f, 0.3f), new Vector2(0, 0.15f));
+        catcher.AddComponent<EnemiesCatcher>();
+        var allAround = Obj("SpearAllAround");
+        allAround.AddComponent<SpriteRenderer>().sprite = Art("SpearAllAround");
+        ItemsCircle(allAround, 0.3f);
+        allAround.AddComponent<SpearAllAround>();
+        var spear = Obj("SpearAbility");
+        Add<SpearAbility>(spear, "catcherPf", Engine.MakePrefab(catcher).transform, "allAroundPf", Engine.MakePrefab(allAround).transform);
+
         var p = plain.transform;
         Add<WeaponsAbilityManager>(Obj("WeaponsAbilityManager", Player.transform), "WeaponsAbilityStaticContainer",
             Obj("WeaponsAbilityStaticContainer", Vector3.zero).transform, "WeaponAbilitiesPf", new[] { p,
-            Engine.MakePrefab(staff).transform, Engine.MakePrefab(sword).transform, p, p, p,
+            Engine.MakePrefab(staff).transform, Engine.MakePrefab(sword).transform, p, Engine.MakePrefab(spear).transform, p,
             Engine.MakePrefab(whipAbility).transform, p, p });
     }
 

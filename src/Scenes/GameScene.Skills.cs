@@ -31,9 +31,11 @@ public static partial class GameScene
         var stone = SkillObj("HolyStone", 0.3f);
         stone.AddComponent<Animator>();
         stone.AddComponent<HolyStone>();
-        // child 0 carries the Frontal / SmokeCloud added at run time
+        // child 0 carries the Frontal / SmokeCloud added at run time; the frontal's hitbox lies in front (+x, turned to the mouse)
         var frontal = Obj("ThornFrontal");
-        SkillObj("ThornFrontalHitBox", 0.4f).transform.SetParent(frontal.transform, false);
+        var frontalHitBox = SkillObj("ThornFrontalHitBox", 0.4f).transform;
+        frontalHitBox.SetParent(frontal.transform, false);
+        frontalHitBox.localPosition = new Vector3(0.4f, 0, 0);
         var smoke = Obj("SmokeCloud");
         SkillObj("SmokeCloudArea", 0.3f).transform.SetParent(smoke.transform, false);
         Set(assets, "HolyStonePf", Engine.MakePrefab(stone).transform, "FrontalParentThorn", Engine.MakePrefab(frontal).transform,

@@ -28,6 +28,8 @@ public class InOptionsModeManager : MonoBehaviour
     private void Update()
     {
         if (!Input.GetKeyDown(KeyCode.Escape)) return;
+        SkillsManager skillTree = FindObjectOfType<SkillsManager>();
+        if (skillTree != null && skillTree.isActiveNow()) return; // Escape closes the open skill tree instead
 
         if (isLocked)
         {

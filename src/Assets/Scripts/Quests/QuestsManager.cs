@@ -64,7 +64,8 @@ public class QuestsManager : MonoBehaviour, ILoadSave
         {
             case 0:
                 addQuest(new StartQuest("Into the dark side", "Go through the portal in town and enter the dungeon", getRandomBounty(bounties)));
-                addQuest(new TalkToNpcQuest("Meet Iwan", "Talk to Iwan at the quests table", getRandomBounty(bounties), 0));
+                addQuest(new TalkToNpcQuest("Meet Iwan", "Talk to Iwan at the quests table", new List<Item> { new Item { itemType = Item.Itemtype.CraftingTableRepairHammer },
+                    new Recipe(CraftingTable.GlobalRecipes[0].Item1, CraftingTable.GlobalRecipes[0].Item2) }, 0));
                 addQuest(new TalkToNpcQuest("Visit Eestab", "Talk to Eestab at his shop", getRandomBounty(bounties), 1));
                 addQuest(new TalkToNpcQuest("A fresh start", "Talk to the reset npc in town", getRandomBounty(bounties), 2));
                 break;

@@ -17,7 +17,7 @@ public class CheckItemUtil
         get 
         {
             
-            if (instance == null)
+            if (instance == null || instance._inventory == null) // the Game scene loaded again: its own inventory and containers
             {
                 instance = new CheckItemUtil();
             }
