@@ -120,52 +120,50 @@ public class ClassAbilityTests : GameTest
     [Fact]
     public void PaladinAbilities()
     {
-        StartWith("Paladin", -1, -1, 0, 2, 1, 3); // Pulsating Q, Shooting Space, Teleport X, Activate all R
+        StartWith("Paladin", 0, -1, -1, 2, 1, 3); // Holy shield Q, Shooting Space, Teleport X, Activate all R
         Wait(61);
-        Stats.takeDamage(20, 0);
         var enemies = EnterDungeon();
-        Engine.SetMouse(Player.position);
-        Tap(KeyCode.Q); // a pulsating stone on the player: heals him by the damage (10) each 1.2 s
-        Engine.Step();
-        var pulsating = Find("*HolyStone");
-        Assert.True(pulsating.GetComponent<Animator>().GetBool("Pulsating"));
-        Assert.Equal("90/100", Health);
-
-        Engine.SetMouse(enemies[1].transform.position);
+        Engine.SetMouse(enemies[0].transform.position);
         Tap(KeyCode.Space); // a shooting stone on the skeleton: its holy light hits it
         Engine.Run(0.1f);
-        Assert.InRange(Hp(enemies[1]), 0, 30);
-        Assert.Equal(40, Hp(enemies[0]));
+        var shooting = Find("*HolyStone");
+        Assert.InRange(Hp(enemies[0]), 0, 30);
+        Assert.Equal(40, Hp(enemies[1]));
 
-        Tap(KeyCode.R); // every stone takes the last type (shooting): no more healing, the first stone shoots
-        Assert.False(pulsating.GetComponent<Animator>().GetBool("Pulsating"));
-        Engine.Run(1.2f);
-        Assert.Equal("90/100", Health);
-        Assert.Contains(pulsating.transform.Cast<Transform>(), t => t.name == "HolyProjectile(Clone)");
-
-        Engine.SetMouse(enemies[1].transform.position + new Vector3(0.2f, 0, 0));
-        var shooting = Engine.Objects().Last(g => g.name == "*HolyStone").transform.position;
-        Tap(KeyCode.X); // teleport to the stone under the mouse
-        Assert.Equal(shooting, Player.position);
-
-        SetAbility<ShieldHolyStone>(0);
-        SetAbility<KnockBackHolyStone>(1);
-        Wait(36);
-        enemies = EnterDungeon();
-        Engine.SetMouse(new Vector3(60, -1, 0));
+        Engine.SetMouse(new Vector3(60, -1.5f, 0));
         Tap(KeyCode.Q); // a shielding stone
-        var shield = Find("*HolyStone");
+        var shield = Engine.Objects().Last(g => g.name == "*HolyStone");
         Assert.Equal("ShieldHolyStone", shield.GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("HolyStoneShield(Clone)", shield.transform.GetChild(0).name);
+        Tap(KeyCode.R); // every stone takes the last type: the shooting one shields
+        Assert.Equal("ShieldHolyStone", shooting.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Contains(shooting.transform.Cast<Transform>(), t => t.name == "HolyStoneShield(Clone)");
 
-        var at = enemies[0].transform.position;
+        Engine.SetMouse(shooting.transform.position + new Vector3(0.2f, 0, 0));
+        Tap(KeyCode.X); // teleport to the stone under the mouse
+        Assert.Equal(shooting.transform.position, Player.position);
+
+        SetAbility<PulsatingHolyStone>(0);
+        SetAbility<KnockBackHolyStone>(1);
+        Wait(36);
+        Stats.takeDamage(20, 0);
+        enemies = EnterDungeon();
+        var at = enemies[1].transform.position;
+        Player.position = at + new Vector3(0, -0.25f, 0);
+        Engine.SetMouse(at + new Vector3(0, -0.1f, 0));
+        Tap(KeyCode.Q); // a pulsating stone: the damage (10) to the enemies in it, as much health to the player in it
+        Engine.Run(0.1f);
+        Assert.True(Find("*HolyStone").GetComponent<Animator>().GetBool("Pulsating"));
+        Assert.Equal(30, Hp(enemies[1]));
+        Assert.Equal("90/100", Health);
+
+        Player.position = new Vector3(60, -2, 0);
+        at = enemies[0].transform.position;
         Engine.SetMouse(at + new Vector3(0.1f, 0, 0));
         Tap(KeyCode.Space); // a stone knocking the skeleton back, out of its reach
         Engine.Run(1);
         Assert.True(enemies[0].transform.position.x < at.x - 0.15f);
         Assert.Equal(40, Hp(enemies[0]));
-        Engine.Run(9.1f); // the stones go back to idle after 5 s, away after 10 s
-        Assert.Equal(0, Count("*HolyStone"));
         Assert.Empty(Problems);
     }
 

@@ -35,7 +35,7 @@ public class ItemTests : GameTest
     {
         StartGame();
         Give(I(T.DamagePotion), I(T.ThornPotion), I(T.LifeStealPotion), I(T.MovementPotion), I(T.Healthpot), I(T.Cookedmeat),
-            I(T.ShieldPotion), I(T.Mirror), I(T.AnimaCrystal), I(T.AnimaPile), I(T.Stone), I(T.Wood), I(T.BlueHerb), new Head(2, 20, 0));
+            I(T.ShieldPotion), I(T.Mirror), I(T.AnimaCrystal), I(T.AnimaPile), I(T.Stone), I(T.Wood), I(T.BlueHerb), new Head(2, 20, -1));
         Tap(KeyCode.Tab);
         Stats.takeDamage(80, 0);
         for (int i = 0; i < 14; i++) Use(Slot(i));
@@ -84,7 +84,7 @@ public class ItemTests : GameTest
         Assert.Equal((3, 6), (Portals, Count));
 
         // From the personal chest: the item leaves the chest; equipment is not put on from there
-        Chest(I(T.AnimaCrystal), new Head(1, 0, 0));
+        Chest(I(T.AnimaCrystal), new Head(1, 0, -1));
         Tap(KeyCode.Tab);
         OpenChest();
         Use(ChestSlot(0));
@@ -158,7 +158,7 @@ public class ItemTests : GameTest
     public void ShortCutsUseTheirItem()
     {
         StartGame();
-        Give(I(T.AnimaCrystal), I(T.AnimaCrystal), new Head(1, 0, 0));
+        Give(I(T.AnimaCrystal), I(T.AnimaCrystal), new Head(1, 0, -1));
         Tap(KeyCode.Tab);
         Engine.Drop(Slot(0), Find("ShortCutSlot1"));
         Engine.Drop(Slot(2), Find("ShortCutSlot2"));
@@ -206,7 +206,7 @@ public class ItemTests : GameTest
     {
         StartGame();
         Give(I(T.Stone), I(T.Wood));
-        Chest(I(T.Mirror), new Head(1, 0, 0));
+        Chest(I(T.Mirror), new Head(1, 0, -1));
         OpenChest();
         Engine.Drop(Slot(0), ChestSlot(2));
         Assert.Equal((null, T.Stone), (Inv.slots[0], InChest(2).itemType));
