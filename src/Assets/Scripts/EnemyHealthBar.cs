@@ -66,7 +66,7 @@ public class EnemyHealthBar : MonoBehaviour, IDamageable, IDebuffable
     public void takeKnockBack(Vector3 positionOfKnocker, int strength)
     {
         Vector3 away = (enemy.transform.position - positionOfKnocker).normalized;
-        enemy.agent.Warp(GetNavMesh.instance().getNearestNavMesh(enemy.transform.position + away * 0.1f * strength));
+        enemy.agent.Move(away * 0.1f * strength); // Move keeps the agent's path, Warp would drop it
     }
 
     public bool isPlayer()

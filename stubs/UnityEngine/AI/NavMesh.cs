@@ -44,6 +44,8 @@ namespace UnityEngine.AI
         public bool SetDestination(Vector3 target) { m_Destination = target; hasPath = true; return true; }
         public void ResetPath() { hasPath = false; m_Velocity = Vector3.zero; }
         public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
+        // Moves the agent by offset and keeps its path (a knockback).
+        public void Move(Vector3 offset) => transform.position += new Vector3(offset.x, offset.y, 0f);
 
         internal static void MoveAll(float dt)
         {
