@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,10 +7,6 @@ using Xunit;
 // The class abilities: unlocked in a player's earlier session (the save), set on the slots Q, Space, X, R, fired with their keys.
 public class ClassAbilityTests : GameTest
 {
-    static readonly DataContractSerializer Serializer = new DataContractSerializer(typeof(DataToLoadSave),
-        typeof(Item).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Item)) || t.IsSubclassOf(typeof(Quest))));
-    static Transform Player => GameManager.instance.Player;
-    static PlayerStats Stats => Player.GetComponent<PlayerStats>();
     static string Health => Find("HealthText").GetComponent<TextMeshProUGUI>().text;
 
     // A save with the six abilities unlocked (skills 0, 4, 6, 11, 12, 13) and put on slots (AbilityActive, in that order: slot or -1)
@@ -20,23 +14,16 @@ public class ClassAbilityTests : GameTest
     {
         StartGame(classString);
         Engine.Quit();
-        DataToLoadSave data;
-        using (var fs = File.OpenRead(SaveFile("DataToSave"))) data = (DataToLoadSave)Serializer.ReadObject(fs);
+        DataToLoadSave data = ReadSave();
         data.UpgradedCountList = "100010100001110".Select(c => c - '0').ToList();
         data.AbilityActive = slots;
-        using (var fs = File.Create(SaveFile("DataToSave"))) Serializer.WriteObject(fs, data);
+        WriteSave(data);
         Restart();
         StartGame(classString);
     }
 
     // Time passing in town (the cooldowns count down)
     static void Wait(float seconds) => Engine.Run(seconds, 0.5f);
-
-    static void Tap(KeyCode key)
-    {
-        Engine.Tap(key);
-        Engine.Step();
-    }
 
     // Through the town portal: the first level's two skeletons (40 health), at (59.08, 0.82) and (60.50, 0.32); the player at (60, -2)
     static Enemy[] EnterDungeon()

@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +8,6 @@ using Xunit;
 public class DungeonTests : GameTest
 {
     static Transform P => GameManager.instance.Player;
-    static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static int Health => int.Parse(Text("HealthText").Split('/')[0]);
     static int Lvl => EnemyManager.Instance.getDungeonLvL();
     static Transform[] Targets => TargetManager.instance.GetCurrentTargets().ToArray();
@@ -22,18 +19,9 @@ public class DungeonTests : GameTest
     static float BarScale(Component e) => e.transform.GetChild(0).GetChild(0).localScale.x;
     static string Sprite(Component e) => e.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite.name;
     static void Hit(Component e, float dmg) => Bar(e).takeDamage(dmg, 6, GameManager.instance.playerStats);
-    static void Tap(KeyCode key) { Engine.Tap(key); Engine.Step(); }
     static void Aim(Component e, float seconds) // the mouse kept on the enemy while it lives
     {
         for (float t = 0; t < seconds && e != null; t += 0.02f) { Engine.SetMouse(e.transform.position); Engine.Step(); }
-    }
-
-    // A player's earlier session: the save file as SaveLoadManager writes it.
-    void Save(DataToLoadSave data)
-    {
-        var known = typeof(Item).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Item)) || t.IsSubclassOf(typeof(Quest)));
-        using var fs = File.Create(SaveFile("DataToSave"));
-        new DataContractSerializer(typeof(DataToLoadSave), known).WriteObject(fs, data);
     }
 
     // Into the dungeon through the town's portal, the dice seeded: the level's enemies.
@@ -178,7 +166,7 @@ public class DungeonTests : GameTest
     {
         var data = new DataToLoadSave { PlayerLvL = 1, PlayerDmg = 10, PlayerMaxHealth = 8, PlayerDefense = 50 };
         data.Equipment.AddRange(new Item[] { null, null, new Weapon(1, 10, 6, -1) }); // the whip
-        Save(data);
+        WriteSave(data);
         var es = Enter(3);
         P.position = new Vector3(60, -1.2f);
         BuffsManager.Instance.InitBuff(BuffType.Thorn, 60); // the potions' buffs
@@ -232,7 +220,7 @@ public class DungeonTests : GameTest
     {
         var data = new DataToLoadSave();
         for (int i = 0; i < 2; i++) data.InventorySlots.Add(new Item { itemType = Item.Itemtype.PotionOfChanging });
-        Save(data);
+        WriteSave(data);
         var es = Enter(2);
         P.position = new Vector3(59.5f, -0.5f);
         Engine.Run(4f); // red light: stomps around

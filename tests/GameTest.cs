@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.Serialization;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +18,10 @@ public abstract class GameTest : IDisposable
     protected readonly List<string> Log = new List<string>();
     HttpListener server;
     static int nextPort = 18700 + Environment.ProcessId % 500 * 20;
+
+    // The save's serializer as SaveLoadManager makes it: the items and quests kept as their subclasses.
+    static readonly DataContractSerializer SaveSerializer = new DataContractSerializer(typeof(DataToLoadSave),
+        typeof(Item).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Item)) || t.IsSubclassOf(typeof(Quest))));
 
     protected GameTest()
     {
@@ -67,6 +73,29 @@ public abstract class GameTest : IDisposable
     protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     protected string SaveFile(string name) => Path.Combine(SaveFolder, name);
+
+    // The save file as SaveLoadManager reads it.
+    protected DataToLoadSave ReadSave()
+    {
+        using var fs = File.OpenRead(SaveFile("DataToSave"));
+        return (DataToLoadSave)SaveSerializer.ReadObject(fs);
+    }
+
+    // A player's earlier session: the save file as SaveLoadManager writes it.
+    protected void WriteSave(DataToLoadSave data)
+    {
+        using var fs = File.Create(SaveFile("DataToSave"));
+        SaveSerializer.WriteObject(fs, data);
+    }
+
+    protected static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
+
+    // A key tapped, then one frame run.
+    protected static void Tap(KeyCode key) { Engine.Tap(key); Engine.Step(); }
+
+    protected static Transform Player => GameManager.instance.Player;
+
+    protected static PlayerStats Stats => GameManager.instance.playerStats;
 
     protected IEnumerable<string> Problems => Log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error"));
 

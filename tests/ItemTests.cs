@@ -10,10 +10,8 @@ using T = Item.Itemtype;
 public class ItemTests : GameTest
 {
     static PlayerInventory Inv => GameManager.instance.Player.GetComponent<PlayerInventory>();
-    static PlayerStats Stats => GameManager.instance.playerStats;
     static Item I(T type, int lvl = 0) => new Item { itemType = type, LvL = lvl, LootBagLvl = lvl };
     static void Give(params Item[] items) => Array.ForEach(items, Inv.AddItem);
-    static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static string[] Texts(string name) =>
         Engine.Objects().Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<TextMeshProUGUI>().text).ToArray();
     static Image Icon(string name) => Find(name).GetComponent<Image>();
@@ -25,7 +23,6 @@ public class ItemTests : GameTest
 
     // hover the slot and right click it, as a player uses an item
     static void Use(GameObject slot) { Engine.PointerEnter(slot); Tap(KeyCode.Mouse1); Engine.PointerExit(slot); Engine.Step(); }
-    static void Tap(KeyCode key) { Engine.Tap(key); Engine.Step(); }
     static void Goto(string name) { GameManager.instance.Player.position = Find(name).transform.position; Engine.Step(); }
     static void Chest(params Item[] items) { for (int i = 0; i < items.Length; i++) GameManager.instance.personalPlayerChest.AddItemAtSlot(items[i], i); }
     static void OpenChest() { Goto("PersonalChest"); Tap(KeyCode.Tab); Tap(KeyCode.E); }

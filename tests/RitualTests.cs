@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
@@ -17,14 +15,9 @@ public class RitualTests : GameTest
         var data = new DataToLoadSave { PlayerLvL = lvl, PlayerMaxHealth = health, PlayerDmg = dmg, PlayerGold = gold, PlayerExp = exp };
         data.InventorySlots.Add(new Item { itemType = Item.Itemtype.RitualKey });
         if (whip) data.Equipment = new List<Item> { null, null, new Weapon(1, 10, 6, 0) };
-        var types = typeof(Item).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Item)) || t.IsSubclassOf(typeof(Quest)));
-        using var fs = new FileStream(SaveFile("DataToSave"), FileMode.Create);
-        new DataContractSerializer(typeof(DataToLoadSave), types).WriteObject(fs, data);
+        WriteSave(data);
     }
 
-    static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
-    static Transform Player => GameManager.instance.Player;
-    static PlayerStats Stats => GameManager.instance.playerStats;
     static BigDungeonEnemy Enemy => Find("RitualEnemy").GetComponent<BigDungeonEnemy>();
     static string LootIcon => Find("RitualLootState").GetComponent<Image>().sprite.name;
     static int ItemsNearExit => Engine.Objects().Count(g => g.name == "ItemWorld(Clone)" && g.activeInHierarchy

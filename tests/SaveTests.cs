@@ -8,8 +8,6 @@ using Image = UnityEngine.UI.Image;
 public class SaveTests : GameTest
 {
     string Data => SaveFile("DataToSave");
-    static PlayerStats Stats => GameManager.instance.playerStats;
-    static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static AudioManager Audio => AudioManager.Instance;
 
     // The player walks onto a thing (as `goto` does) and the frames run.

@@ -1,14 +1,11 @@
 using System.IO;
 using System.Text.RegularExpressions;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class SkillTreeTests : GameTest
 {
-    static PlayerStats Stats => GameManager.instance.playerStats;
-    static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static void Click(string name) { Assert.True(Engine.Click(Find(name)), name); }
     static void Key(KeyCode key) { Engine.Tap(key); Engine.Step(); Engine.Step(); }
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
-using TMPro;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -13,7 +10,6 @@ using Type = Item.Itemtype;
 public class TownTests : GameTest
 {
     static PlayerInventory Inventory => GameManager.instance.Player.GetComponent<PlayerInventory>();
-    static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static void Key(KeyCode key) { Engine.Tap(key); Engine.Step(); Engine.Step(); }
     static void Goto(string name) { GameManager.instance.Player.position = Find(name).transform.position; Engine.Step(); }
     static void Open(string table) { Goto(table); Key(KeyCode.E); }
@@ -32,12 +28,9 @@ public class TownTests : GameTest
     {
         StartGame();
         SaveLoadManager.Instance.SaveGame();
-        var serializer = new DataContractSerializer(typeof(DataToLoadSave),
-            typeof(Item).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Item)) || t.IsSubclassOf(typeof(Quest))));
-        DataToLoadSave data;
-        using (var file = File.OpenRead(SaveFile("DataToSave"))) data = (DataToLoadSave)serializer.ReadObject(file);
+        DataToLoadSave data = ReadSave();
         change(data);
-        using (var file = File.Create(SaveFile("DataToSave"))) serializer.WriteObject(file, data);
+        WriteSave(data);
         Restart();
         StartGame();
     }

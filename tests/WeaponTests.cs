@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,9 +14,7 @@ public class WeaponTests : GameTest
         data.InventorySlots.AddRange(new Item[30]);
         for (int i = 0; i < weapons.Length; i++) data.InventorySlots[i] = new Weapon(1, 10, weapons[i], -1);
         data.Equipment.AddRange(new Item[3]);
-        var known = typeof(Item).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Item)) || t.IsSubclassOf(typeof(Quest)));
-        using (var fs = File.Create(SaveFile("DataToSave")))
-            new DataContractSerializer(typeof(DataToLoadSave), known).WriteObject(fs, data);
+        WriteSave(data);
         UnityEngine.Random.InitState(7); // the dungeon's first level: a Shadow (35 health) and a Skeleton (40)
         StartGame();
     }
@@ -33,11 +29,8 @@ public class WeaponTests : GameTest
         TapKey(KeyCode.Tab);
     }
 
-    static Transform Player => GameManager.instance.Player;
-    static PlayerStats Stats => Player.GetComponent<PlayerStats>();
     static Transform Held => Find("WeaponParent").transform.Cast<Transform>().SingleOrDefault();
     static WeaponAbility Ability => Find("WeaponsAbilityManager").GetComponentsInChildren<WeaponAbility>().SingleOrDefault();
-    static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static int Count(string name) => Engine.Objects().Count(g => g.name == name);
     static int Attacks(Transform whip) => whip.GetComponent<Animator>().triggerLog.Count(t => t == "Attack");
 
