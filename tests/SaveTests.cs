@@ -52,12 +52,7 @@ public class SaveTests : GameTest
         Stats.ChangeGold(150);
         Stats.ChangeAnima(250, false);
 
-        Goto("SkillTreeNpc");
-        Key(KeyCode.E);
-        Engine.Click(Find("SkillButton0"));
-        Engine.Click(Find("SingleSkillSetUi(Clone)"));
-        Engine.Click(Find("SetAbilityQ"));
-        Engine.Click(Find("SkillTreeCloseButton"));
+        SetFirstSkillOnQ();
 
         Inventory.AddItem(new Item { itemType = Item.Itemtype.Healthpot });
         Key(KeyCode.Tab);
@@ -129,17 +124,23 @@ public class SaveTests : GameTest
         Assert.Empty(Problems);
     }
 
-    [Fact]
-    public void ResetSetsBackEveryResetableAndOpensTheClassChange()
+    // At the skill tree: upgrade skill 0 and set it on Q.
+    void SetFirstSkillOnQ()
     {
-        StartGame();
-        Stats.ChangeExp(100);
         Goto("SkillTreeNpc");
         Key(KeyCode.E);
         Engine.Click(Find("SkillButton0"));
         Engine.Click(Find("SingleSkillSetUi(Clone)"));
         Engine.Click(Find("SetAbilityQ"));
         Engine.Click(Find("SkillTreeCloseButton"));
+    }
+
+    [Fact]
+    public void ResetSetsBackEveryResetableAndOpensTheClassChange()
+    {
+        StartGame();
+        Stats.ChangeExp(100);
+        SetFirstSkillOnQ();
         EquipHeadAndDrinkDamagePotion();
         Inventory.AddItem(new Item { itemType = Item.Itemtype.Healthpot });
         Key(KeyCode.Tab);
