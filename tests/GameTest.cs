@@ -43,8 +43,13 @@ public abstract class GameTest : IDisposable
     protected void Server(string status, string version = "1.2.3")
     {
         server?.Stop();
-        string port = (nextPort++).ToString();
-        server = UpdateServer.Serve(port, status, version);
+        string port;
+        while (true) // a port another program holds is passed over
+        {
+            port = (nextPort++).ToString();
+            try { server = UpdateServer.Serve(port, status, version); break; }
+            catch (HttpListenerException) { }
+        }
         Environment.SetEnvironmentVariable("UPDATES_URL", "http://127.0.0.1:" + port + "/");
     }
 
