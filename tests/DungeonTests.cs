@@ -181,7 +181,7 @@ public class DungeonTests : GameTest
         Assert.Equal(6, Health); // 8 - 4, +1 life steal for each of the two later hits
         P.position = es[1].transform.position + Vector3.down * 0.5f;
         int death = -1;
-        System.Action<int> died = w => death = w;
+        HealthBar.OnPlayerDeath died = w => death = w;
         HealthBar.OnDeath += died;
         Engine.Run(1.5f);
         Assert.Equal(2, Health);

@@ -5,7 +5,8 @@ using UnityEngine;
 // the player arrives for the next level. isHardMode: this portal leads to a level with twice the enemies.
 public class AfterPortal : MonoBehaviour
 {
-    public static event Action<bool> entered;
+    public delegate void OnEnterLevelPortal(bool isHardMode);
+    public static event OnEnterLevelPortal entered;
 
     [SerializeField] private bool isHardMode;
 

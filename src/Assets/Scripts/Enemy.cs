@@ -7,9 +7,12 @@ using UnityEngine.AI;
 // pause and stun, and the death that rewards the player and tells the level.
 public class Enemy : MonoBehaviour, IPausable, IStunable
 {
-    public static event Action<int> enemySeen; // the bestiary index of the enemy that found its target
-    public static event Action<Transform, string, Color> enchanted;
-    public static event Action<bool> died; // an enemy killed by the player, with whether it was a boss (the kill quests)
+    public delegate void OnEnemySeen(int whichEnemy);
+    public static event OnEnemySeen enemySeen; // the bestiary index of the enemy that found its target
+    public delegate void OnEnchant(Transform enemy, string text, Color color);
+    public static event OnEnchant enchanted;
+    public delegate void OnEnemyDeath(bool isBoss);
+    public static event OnEnemyDeath died; // an enemy killed by the player, with whether it was a boss (the kill quests)
 
     [SerializeField] private int whichEnemy; // index in the bestiary (EnemiesCollectedManager)
     [SerializeField] protected int dmg;

@@ -6,8 +6,10 @@ using UnityEngine;
 // Takes the hits and the debuffs of its enemy and lets it die when the health is gone.
 public class EnemyHealthBar : MonoBehaviour, IDamageable, IDebuffable
 {
-    public static event Action hitWhileImmortal;
-    public static event Action<int, Transform> onDecay; // a debuff ran out (DebuffsManager hides it)
+    public delegate void OnHitWhileImmortal();
+    public static event OnHitWhileImmortal hitWhileImmortal;
+    public delegate void OnDebuffDecay(int whichDebuff, Transform Enemy);
+    public static event OnDebuffDecay onDecay; // a debuff ran out (DebuffsManager hides it)
 
     private const int theDeathDebuff = 3;
     private const int companionTime = 10; // seconds the skeleton of "the death" fights for the player

@@ -6,8 +6,10 @@ public class InOptionsModeManager : MonoBehaviour
 {
     public static InOptionsModeManager Instance { get; private set; }
 
-    public static event Action paused;
-    public static event Action continued;
+    public delegate void OnOptionsOpen();
+    public static event OnOptionsOpen paused;
+    public delegate void OnOptionsClose();
+    public static event OnOptionsClose continued;
 
     [SerializeField] private Transform OptionsUi;
 

@@ -4,7 +4,8 @@ using UnityEngine;
 // On the town's portal to the dungeon (with a Collider2D); its child 0 marks where the player arrives in the dungeon.
 public class Portal : MonoBehaviour
 {
-    public static event Action OnEnter;
+    public delegate void OnPortalEnter();
+    public static event OnPortalEnter OnEnter;
 
     private Transform PortLocation;
 

@@ -14,7 +14,8 @@ public class UIPlayerInventory : MonoBehaviour
 
     private List<DragDrop> itemSlots = new List<DragDrop>();
 
-    public static event Action<bool> onRefresh;
+    public delegate void OnRefreshInventory(bool onLoad);
+    public static event OnRefreshInventory onRefresh;
 
     private void Awake()
     {

@@ -9,7 +9,8 @@ public class HealthBar : MonoBehaviour
     [SerializeField] private Image healthFill;
     [SerializeField] private TextMeshProUGUI healthText;
 
-    public static event Action<int> OnDeath; //GameManager.instance.whichDeath: 1 inside the big dungeon
+    public delegate void OnPlayerDeath(int whichDeath);
+    public static event OnPlayerDeath OnDeath; //GameManager.instance.whichDeath: 1 inside the big dungeon
 
     private float damageTaken; //health = max health - damageTaken, so it moves with the max health
     private bool locked;

@@ -25,9 +25,12 @@ public class PlayerStats : MonoBehaviour, IDamageable, ILoadSave, IResetable
     [SerializeField] private TextMeshProUGUI skillPointsText;
     [SerializeField] private Image expBar;
 
-    public static event Action<bool> onSave; //before saving: buffs and bonus stats take their part out
-    public static event Action<bool> onSaveFinished; //after saving: they put it back
-    public static event Action<bool> DoubleShot; //the double shot roll hit: the weapon attacks again
+    public delegate void OnSaving(bool forLoad);
+    public static event OnSaving onSave; //before saving: buffs and bonus stats take their part out
+    public delegate void OnSaveFinish(bool forLoad);
+    public static event OnSaveFinish onSaveFinished; //after saving: they put it back
+    public delegate void OnDoubleShot(bool isDoubleShot);
+    public static event OnDoubleShot DoubleShot; //the double shot roll hit: the weapon attacks again
 
     public bool apIncreaseForStaffPassiv; //staff passive: +20% on ability power damage
 

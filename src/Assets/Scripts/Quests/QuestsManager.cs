@@ -63,11 +63,28 @@ public class QuestsManager : MonoBehaviour, ILoadSave
         switch (Quests)
         {
             case 0:
-                addQuest(new StartQuest("Into the dark side", "Go through the portal in town and enter the dungeon", getRandomBounty(bounties)));
-                addQuest(new TalkToNpcQuest("Meet Iwan", "Talk to Iwan at the quests table", new List<Item> { new Item { itemType = Item.Itemtype.CraftingTableRepairHammer },
-                    new Recipe(CraftingTable.GlobalRecipes[0].Item1, CraftingTable.GlobalRecipes[0].Item2) }, 0));
-                addQuest(new TalkToNpcQuest("Visit Eestab", "Talk to Eestab at his shop", getRandomBounty(bounties), 1));
-                addQuest(new TalkToNpcQuest("A fresh start", "Talk to the reset npc in town", getRandomBounty(bounties), 2));
+                string StartQuestName = "Into the dark side";
+                string StartQuestDescription = "Go through the portal in town and enter the dungeon";
+                addQuest(new StartQuest(StartQuestName, StartQuestDescription, getRandomBounty(bounties)));
+
+                string IwanQuestName = "Meet Iwan";
+                string IwanQuestDescription = "Talk to Iwan at the quests table";
+                List<Item> IwanBountyList = new List<Item>();
+                IwanBountyList.Add(new Item { itemType = Item.Itemtype.CraftingTableRepairHammer });
+                IwanBountyList.Add(new Recipe(CraftingTable.GlobalRecipes[0].Item1, CraftingTable.GlobalRecipes[0].Item2));
+                addQuest(new TalkToNpcQuest(IwanQuestName, IwanQuestDescription, IwanBountyList, 0));
+
+                string ShopQuestName = "Visit Eestab";
+                string ShopQuestDescription = "Talk to Eestab at his shop";
+                List<Item> ShopBountyList = new List<Item>();
+                ShopBountyList.Add(new Weapon(1, 0, 9, 0));
+                ShopBountyList.Add(new Weapon(1, 0, 10, 0));
+                ShopBountyList.Add(new Weapon(1, 0, 11, 0));
+                addQuest(new TalkToNpcQuest(ShopQuestName, ShopQuestDescription, ShopBountyList, 1));
+
+                string ResetQuestName = "A fresh start";
+                string ResetQuestDescription = "Talk to the reset npc in town";
+                addQuest(new TalkToNpcQuest(ResetQuestName, ResetQuestDescription, getRandomBounty(bounties), 2));
                 break;
             case 3:
                 string QuestName = "Mining for Iwan";

@@ -7,7 +7,8 @@ public class SpeechBubbleTrigger : MonoBehaviour
     [SerializeField] private int npcId; // TalkToNpcQuest names the NPC by it: 0 Iwan (quests table), 1 Eestab (shop), 2 the reset npc
     [SerializeField] private Transform speechBubble;
 
-    public static event Action<int> triggered;
+    public delegate void OnSpeechBubbleTrigger(int npcId);
+    public static event OnSpeechBubbleTrigger triggered;
 
     private void OnTriggerEnter2D(Collider2D col)
     {

@@ -7,8 +7,10 @@ public class TargetManager : MonoBehaviour
 {
     public static TargetManager instance { get; private set; }
 
-    public static event Action<Transform> foundTarget;
-    public static event Action<Transform> targetLeft;
+    public delegate void OnTargetFound(Transform target);
+    public static event OnTargetFound foundTarget;
+    public delegate void OnTargetLeft(Transform target);
+    public static event OnTargetLeft targetLeft;
 
     private List<Transform> currentTargets = new List<Transform>();
 
