@@ -89,6 +89,7 @@ public class DungeonTests : GameTest
         Hit(boss, 9999);
         Engine.Step();
         Assert.Equal(gold + 35, int.Parse(Text("GoldText"))); // 5 * (2 + level 5)
+        Assert.Equal(Text("LvLText")[4..], Text("SkillPointsText")); // one a level up, one for the boss
         Assert.Empty(Problems);
     }
 

@@ -256,13 +256,14 @@ public class ItemTests : GameTest
         Goto("TreeResource"); // another kind of resource: nothing
         Assert.Equal((0, "Tree2"), (Hit().Length, Sprite("TreeResource")));
         Goto("StoneResource");
+        var stone = Find("StoneResource");
         Assert.Equal(new[] { "!" }, Hit());
         Hit(3);
         Assert.Equal("Stone0", Sprite("StoneResource"));
         Assert.Equal(new[] { "+1 Stone" }, Hit(2));
-        Assert.Equal(T.Stone, Inv.slots[0].itemType);
+        Assert.Contains(Inv.slots, s => s?.itemType == T.Stone);
         Engine.Run(3.5f);
-        Assert.False(Shown("StoneResource"));
+        Assert.True(stone == null);
 
         Tap(KeyCode.Tab); // the axe: two hits, then five seconds without one restore the tree
         Use(Slot(1));

@@ -102,6 +102,21 @@ public class StartTests : GameTest
         Assert.Equal(GameManager.PaladinClassString, File.ReadAllText(SaveFile(GameManager.whichClassFile)));
         Engine.Run(1.6f);
         Assert.Equal("Game", Scene);
+
+        // a new game's whip in the hand: Mouse0 kills the dungeon's enemies for gold and exp
+        Assert.Equal("WhipWeapon(Clone)", Find("WeaponParent").transform.GetChild(0).name);
+        Player.position = Find("DungeonPortal").transform.position;
+        Engine.Step();
+        var enemy = Object.FindObjectOfType<Enemy>();
+        Engine.Press(KeyCode.Mouse0);
+        for (int i = 0; i < 500 && enemy != null; i++)
+        {
+            Player.position = enemy.transform.position + Vector3.down * 0.15f;
+            Engine.SetMouse(enemy.transform.position);
+            Engine.Step();
+        }
+        Assert.True(enemy == null);
+        Assert.Equal("3", Text("GoldText")); // 2 + level 1
     }
 }
 

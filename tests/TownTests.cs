@@ -21,6 +21,19 @@ public class TownTests : GameTest
     static bool Marked(string quest, string marker) => Ui(quest).transform.Find(marker).gameObject.activeSelf;
     static int Count(Type type) => Inventory.slots.Count(item => item != null && item.itemType == type);
     static void Give(Type type, int count) { for (int i = 0; i < count; i++) Inventory.AddItem(new Item { itemType = type }); }
+    // Mouse0 held at the town's stones in turn, six hits each, until the inventory holds that many stones
+    static void Mine(int stones)
+    {
+        var resources = Engine.Objects().Where(g => g.name == "StoneResource").ToArray();
+        Engine.Press(KeyCode.Mouse0);
+        for (int i = 0; Count(Type.Stone) < stones; i++)
+        {
+            GameManager.instance.Player.position = resources[i].transform.position;
+            Engine.SetMouse(resources[i].transform.position);
+            Engine.Run(13f);
+        }
+        Engine.Release(KeyCode.Mouse0);
+    }
     static void Complete(string quest) { Engine.Click(Ui(quest).gameObject); Engine.Click(Find("CompleteQuestButton")); Engine.Step(); }
 
     // An earlier session's save: this game's own, changed, then the game started on it.
@@ -112,11 +125,19 @@ public class TownTests : GameTest
         Assert.Equal(new[] { "Visit Eestab", "A fresh start" }, Table); // 1 and 2 make no quest
         Complete("Visit Eestab");
         Assert.Equal(new[] { "Mining for Iwan", "A fresh start" }, Table);
+        Assert.True(Count(Type.Pickaxe) == 1 && Count(Type.Axe) == 1 && Count(Type.Hoe) == 1);
 
-        Give(Type.Stone, 9);
+        Key(KeyCode.Tab); // the table closes, the inventory opens: the pickaxe into the hand
+        var pickaxe = Find("InventorySlot" + Inventory.slots.FindIndex(item => item != null && item.itemType == Type.Pickaxe));
+        Engine.PointerEnter(pickaxe);
+        Key(KeyCode.Mouse1);
+        Key(KeyCode.Tab);
+        Mine(9);
+        Open("QuestsTable");
         Complete("Mining for Iwan");
         Assert.Contains("Mining for Iwan", Table);
-        Give(Type.Stone, 1);
+        Mine(10);
+        Open("QuestsTable");
         Complete("Mining for Iwan");
         Assert.Equal(0, Count(Type.Stone));
         Assert.Equal(2, Count(Type.Recipe));

@@ -110,11 +110,11 @@ public class WeaponTests : GameTest
         Assert.Null(Ability);
         Assert.False(hand.GetComponent<Image>().enabled);
 
-        // the scythe: held with no attack of its own and the plain ability; taken off: nothing
+        // the scythe: held with no attack of its own, its ability; taken off: nothing
         Equip(2);
         Assert.Equal("ScytheWeapon(Clone)", Held.name);
         Assert.Null(Held.GetComponent<IWeapon>());
-        Assert.Equal(typeof(WeaponAbility), Ability.GetType());
+        Assert.IsType<ScytheAbility>(Ability);
         TapKey(KeyCode.Tab);
         Engine.Drop(Find("WeaponSlot"), Find("InventorySlot5"));
         Engine.Step();
@@ -227,7 +227,7 @@ public class WeaponTests : GameTest
     [Fact]
     public void SpearRunCatchesEnemiesAndTheDeathRaisesACompanion()
     {
-        StartWith(10, 0, 4, 6);
+        StartWith(10, 0, 4, 6, 8);
         Equip(0);
         var skeleton = Enemy<SkeletonEnemy>();
         Engine.Run(5);
@@ -253,9 +253,13 @@ public class WeaponTests : GameTest
         Assert.Equal(0, Count("SpearAllAround(Clone)"));
         Assert.True(Held.gameObject.activeSelf);
 
-        // an enemy dying with "the death" (the scythe's debuff) leaves a companion fighting for the player; one without, none
+        // the scythe's Mouse1 puts "the death" on the enemies in reach; one dying with it leaves a companion fighting for the
+        // player, one without, none
+        Equip(2);
+        Engine.Run(5); // a new ability waits its cooldown
+        Beside(skeleton, new Vector3(-0.5f, 0));
+        TapKey(KeyCode.Mouse1);
         Equip(1);
-        Debuffs(skeleton).SetDebuff(DebuffsManager.GlobalDebuffTimer, 0, 3);
         Kill(skeleton);
         var spawner = Find("SkeletonSpawner").transform;
         var companion = spawner.GetChild(0);

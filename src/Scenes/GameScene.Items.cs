@@ -48,6 +48,7 @@ public static partial class GameScene
         var weaponParent = Obj("WeaponParent", Player.transform);
         weaponParent.AddComponent<AudioSource>().playOnAwake = false;
         weaponParent.AddComponent<WeaponParent>();
+        inventory.ListOfEquipment[2] = new Weapon(1, 0, 6, -1); // a new game's weapon: the whip (a loaded save replaces it)
         Abilities();
 
         // World items, their labels, loot, the use of items, the equipment's bonus stats
@@ -128,11 +129,14 @@ public static partial class GameScene
         var spear = Obj("SpearAbility");
         Add<SpearAbility>(spear, "catcherPf", Engine.MakePrefab(catcher).transform, "allAroundPf", Engine.MakePrefab(allAround).transform);
 
+        var scythe = Obj("ScytheAbility");
+        scythe.AddComponent<ScytheAbility>();
+
         var p = plain.transform;
         Add<WeaponsAbilityManager>(Obj("WeaponsAbilityManager", Player.transform), "WeaponsAbilityStaticContainer",
             Obj("WeaponsAbilityStaticContainer", Vector3.zero).transform, "WeaponAbilitiesPf", new[] { p,
             Engine.MakePrefab(staff).transform, Engine.MakePrefab(sword).transform, p, Engine.MakePrefab(spear).transform, p,
-            Engine.MakePrefab(whipAbility).transform, p, p });
+            Engine.MakePrefab(whipAbility).transform, p, Engine.MakePrefab(scythe).transform });
     }
 
     // An item slot (DragDrop): child 0 is the item's icon

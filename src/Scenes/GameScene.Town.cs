@@ -10,6 +10,7 @@ using static SceneBuilder;
 //   ResetNpc (-1,-1)         E opens ResetUi (ResetButton); talk trigger, npc 2
 //   ChangeClassNpc (-1.8,-1) when active, touching it opens ChangeClassUi (ChangeClassButton, StopChangeClassButton)
 //   StoneResource (2.6,0.6)  TreeResource (2.6,0)       BlueHerbResource (2.6,-0.6)   (pickaxe, axe, hoe: Resource.which 0, 1, 2)
+//                            ten of each, 0.5 apart toward +x: NAME#2 is at x 3.1 ... NAME#10 at x 7.1
 //   Water (0,-3.5)           DungeonPortal (0,2) -> DungeonArrival (60,-2)
 //   RitualPortal (-2.6,0)    BigDungeonPortal -> RitualArrival (0,20), in the arena around (0,21):
 //   RitualEnemy (0,22)       RitualLeavePortal (-1,20)  E -> RitualExitPoint (-2.6,-0.6)
@@ -93,11 +94,14 @@ public static partial class GameScene
         Text("ChangeClassButtonText", Button("ChangeClassButton", changeUi, change.ChangeClass).transform, "Change class");
         Text("StopChangeClassButtonText", Button("StopChangeClassButton", changeUi, () => change.StopChangeClass(true)).transform, "Keep class");
 
-        // Resources (Tool.which: 0 pickaxe, 1 axe, 2 hoe)
-        TownResource("StoneResource", new Vector3(2.6f, 0.6f), 0, Item.Itemtype.Stone, env.ResourceStone);
-        TownResource("TreeResource", new Vector3(2.6f, 0), 1, Item.Itemtype.Wood, env.ResourceTree);
-        TownResource("BlueHerbResource", new Vector3(2.6f, -0.6f), 2, Item.Itemtype.BlueHerb,
-            new[] { env.HerbFarmed, env.ResourceHerbBlue[0], env.ResourceHerbBlue[1] });
+        // Resources (Tool.which: 0 pickaxe, 1 axe, 2 hoe): ten of each, as Iwan's first quests ask
+        for (int i = 0; i < 10; i++)
+        {
+            TownResource("StoneResource", new Vector3(2.6f + i * 0.5f, 0.6f), 0, Item.Itemtype.Stone, env.ResourceStone);
+            TownResource("TreeResource", new Vector3(2.6f + i * 0.5f, 0), 1, Item.Itemtype.Wood, env.ResourceTree);
+            TownResource("BlueHerbResource", new Vector3(2.6f + i * 0.5f, -0.6f), 2, Item.Itemtype.BlueHerb,
+                new[] { env.HerbFarmed, env.ResourceHerbBlue[0], env.ResourceHerbBlue[1] });
+        }
 
         // Water: modules of animated tiles
         var water = TownBox(Obj("Water", new Vector3(0, -3.5f)), 0.5f, true, "Water", 1.5f);

@@ -102,6 +102,7 @@ public class Enemy : MonoBehaviour, IPausable, IStunable
             stats.ChangeGold(reward);
             if (isBoss)
             {
+                stats.ChangeSkillPoints(1);
                 LootManager.instance.SpawnChestLoot(1 + lvl / 2, transform.position);
             }
             else if (UnityEngine.Random.Range(0, 10) == 0)

@@ -19,6 +19,12 @@ public class PlayerInventory : MonoBehaviour, ILoadSave, IResetable
         for (int i = 0; i < inventorySize; i++) slots.Add(null);
     }
 
+    //the weapon the scene gives a new game, or the loaded one, goes into the hand
+    private void Start()
+    {
+        HandOverWeapon();
+    }
+
     public bool isFull()
     {
         return !slots.Contains(null);

@@ -189,6 +189,12 @@ public class PlayerStats : MonoBehaviour, IDamageable, ILoadSave, IResetable
         RefreshUi();
     }
 
+    public void ChangeSkillPoints(int amount)
+    {
+        skillPoints += amount;
+        RefreshUi();
+    }
+
     public bool TryBuy(int price)
     {
         if (gold < price) return false;
