@@ -1,11 +1,43 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using TMPro;
 using UnityEngine;
 using Xunit;
 
 public class BootTests : GameTest
 {
+    HttpListener server;
+    static int nextPort = 18700 + Environment.ProcessId % 500 * 20;
+
+    // The update-server stand-in on loopback, answering with that status and version.
+    void Server(string status, string version = "1.2.3")
+    {
+        server?.Stop();
+        string port;
+        while (true) // a port another program holds is passed over
+        {
+            port = (nextPort++).ToString();
+            try { server = UpdateServer.Serve(port, status, version); break; }
+            catch (HttpListenerException) { }
+        }
+        Environment.SetEnvironmentVariable("UPDATES_URL", "http://127.0.0.1:" + port + "/");
+    }
+
+    // No server listening at the address the game asks.
+    void NoServer()
+    {
+        server?.Stop();
+        Environment.SetEnvironmentVariable("UPDATES_URL", "http://127.0.0.1:" + (nextPort++) + "/");
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server?.Stop();
+    }
+
     void SaveFiles()
     {
         foreach (var f in new[] { "DataToSave", "NameData", "ClassData" }) File.WriteAllText(SaveFile(f), "x");

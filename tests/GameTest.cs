@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Runtime.Serialization;
 using TMPro;
 using UnityEngine;
@@ -11,13 +10,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts the game as the host does: a fresh save folder, the scenes registered in build order,
-// the update-server stand-in on loopback, and the log kept for asserts.
+// and the log kept for asserts.
 public abstract class GameTest : IDisposable
 {
     protected readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "wedontos-test-" + Guid.NewGuid().ToString("N"));
     protected readonly List<string> Log = new List<string>();
-    HttpListener server;
-    static int nextPort = 18700 + Environment.ProcessId % 500 * 20;
 
     // The save's serializer as SaveLoadManager makes it: the items and quests kept as their subclasses.
     static readonly DataContractSerializer SaveSerializer = new DataContractSerializer(typeof(DataToLoadSave),
@@ -37,27 +34,6 @@ public abstract class GameTest : IDisposable
         Engine.ClearScenes();
         SceneBuilder.RegisterAll();
         Log.Clear();
-    }
-
-    // The update-server stand-in answering with that status and version.
-    protected void Server(string status, string version = "1.2.3")
-    {
-        server?.Stop();
-        string port;
-        while (true) // a port another program holds is passed over
-        {
-            port = (nextPort++).ToString();
-            try { server = UpdateServer.Serve(port, status, version); break; }
-            catch (HttpListenerException) { }
-        }
-        Environment.SetEnvironmentVariable("UPDATES_URL", "http://127.0.0.1:" + port + "/");
-    }
-
-    // No server listening at the address the game asks.
-    protected void NoServer()
-    {
-        server?.Stop();
-        Environment.SetEnvironmentVariable("UPDATES_URL", "http://127.0.0.1:" + (nextPort++) + "/");
     }
 
     // The Game scene, entered as the start screen does once a name and a class are saved.
@@ -104,11 +80,10 @@ public abstract class GameTest : IDisposable
 
     protected IEnumerable<string> Problems => Log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Engine.Log -= Log.Add;
         Engine.ClearScenes();
-        server?.Stop();
         try { Directory.Delete(SaveFolder, true); } catch (IOException) { }
     }
 }

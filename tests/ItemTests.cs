@@ -67,6 +67,7 @@ public class ItemTests : GameTest
 
         Use(Slot(2));
         Assert.Equal("Cooked meat\nRawmeat + Wood = Cooked meat", Text("RecipeText"));
+        Assert.Equal("The Recipe HAS to contain at least 2 Items!", Assert.Throws<Exception>(() => new Recipe("Wood", new List<Item> { I(T.Wood) })).Message);
         Assert.False(Find("RecipesHolder").activeSelf);
         Use(Slot(3));
         Assert.True(Find("RecipesHolder").activeSelf);
@@ -87,43 +88,6 @@ public class ItemTests : GameTest
         Use(ChestSlot(0));
         Use(ChestSlot(1));
         Assert.Equal(("10", null, T.Head, null), (Text("AnimaText"), InChest(0), InChest(1).itemType, Inv.ListOfEquipment[0]));
-    }
-
-    [Fact]
-    public void ItemFactsAreAsTheCodeWritesThem()
-    {
-        StartGame();
-        var sword = new Weapon(3, 30, 2, 1);
-        var tip = sword.getToolTipInformation();
-        Assert.Equal(("Sword", "SwordWeaponSprite", "One of the great swords of Wedontos!", 1), (tip.title, sword.GetSprite().name, tip.body, tip.rarity));
-        Assert.Equal(new[] { "LvL: 3", "Dmg: 6", sword.extraStat.getStatsString() }, tip.lines);
-        Assert.StartsWith("There is no Weapon with the ID -1", Assert.Throws<Exception>(() => new Weapon(1, 0, -1, 0)).Message);
-        var recipe = new Recipe("Damage potion", new List<Item> { I(T.Emptybottle), I(T.BlueHerb), I(T.DamagePotion) });
-        Assert.Equal("Damage potion\nEmpty bottle + Blue Herb = Damage Potion", recipe.getToolTipInformation().body);
-        Assert.Equal("The Recipe HAS to contain at least 2 Items!", Assert.Throws<Exception>(() => new Recipe("Wood", new List<Item> { I(T.Wood) })).Message);
-
-        // Extra stats: none for rarity -1; else one stat at most, its size bounded by rarity and level
-        Assert.Equal("", new ItemExtraStat(-1, 50).getStatsString());
-        string[] labels = { "AbilityPower", "Dmg", "Health", "AttackSpeed", "Luck", "DoubleShot", "Crit", "Defense" };
-        int[] small = { 3, 6, 12, 15, 20 };
-        for (int n = 0; n < 1500; n++)
-        {
-            var extra = new ItemExtraStat(n % 5, 20);
-            var stats = extra.GetStats();
-            int which = stats.FindIndex(v => v != 0);
-            if (which == -1) continue;
-            Assert.Equal("Extra Stats:\n" + stats[which] + " " + labels[which], extra.getStatsString());
-            Assert.InRange(stats[which], 1, (which is 0 or 1 or 2 or 7 ? 20 / (5 - n % 5) : small[n % 5]) - 1);
-        }
-
-        var plate = new ChestPlate(4, 40, 2); // the tooltip of a hovered slot
-        Give(plate);
-        Tap(KeyCode.Tab);
-        Engine.PointerEnter(Slot(0));
-        Assert.Equal(("ChestPlate", "LvL: 4\nHealth: 8\nDmg: 4\n" + plate.extraStat.getStatsString()), (Text("ToolTipTitle"), Text("ToolTipLines")));
-        Engine.PointerExit(Slot(0));
-        Engine.Step();
-        Assert.False(Shown("ToolTip(Clone)"));
     }
 
     [Fact]

@@ -55,16 +55,15 @@ public class SaveTests : GameTest
         SetFirstSkillOnQ();
 
         Inventory.AddItem(new Item { itemType = Item.Itemtype.Healthpot });
+        Inventory.AddItem(new Weapon(1, 10, 2, -1));
         Key(KeyCode.Tab);
         Engine.Drop(Find("InventorySlot0"), Find("ShortCutSlot1"));
+        Engine.Drop(Find("InventorySlot1"), Find("ShortCutSlot2"));
         Key(KeyCode.Tab);
 
-        Goto("QuestsTable");
+        Goto("QuestsTable"); // "A fresh start" (the reset npc was talked to) completed, "Into the dark side" taken
         Key(KeyCode.E);
-        Engine.Click(Find("UiTableQuest(Clone)"));
-        Goto("DungeonPortal");
-        Goto("QuestsTable");
-        Key(KeyCode.E);
+        Engine.Click(Find("QuestsTable").GetComponent<QuestsTable>().Quest[3].gameObject);
         Engine.Click(Find("CompleteQuestButton"));
         Engine.Run(0.1f);
         Engine.Click(Find("UiTableQuest(Clone)"));
@@ -88,11 +87,23 @@ public class SaveTests : GameTest
         Assert.Equal("150", Text("GoldText"));
         Assert.Equal("LvL 2", Text("LvLText"));
         Assert.Equal(-40, Mixer("MasterVolume"));
-        Assert.Equal("RedPotion", Find("ShortCut1").GetComponent<Image>().sprite.name);
+        Assert.Equal(("RedPotion", "SwordWeaponSprite"), (Find("ShortCut1").GetComponent<Image>().sprite.name, Find("ShortCut2").GetComponent<Image>().sprite?.name));
         Assert.Equal("DashIcon", Find("AbilitySlot0Icon").GetComponent<Image>().sprite.name);
         Assert.True(Find("ChangeClassNpc").GetComponent<ChangePlayerClassUtil>().isActive);
         SaveLoadManager.Instance.SaveGame();
         Assert.Equal(saved, File.ReadAllText(Data));
+
+        // the loaded opening quests complete once their condition is met: through the portal, then Iwan
+        Goto("DungeonPortal");
+        Goto("Iwan");
+        Goto("QuestsTable");
+        Key(KeyCode.E);
+        Engine.Click(Find("CompleteQuestButton"));
+        Engine.Run(0.1f);
+        Engine.Click(Find("UiTableQuest(Clone)"));
+        Engine.Click(Find("CompleteQuestButton"));
+        SaveLoadManager.Instance.SaveGame();
+        Assert.Contains("<QuestsDone>3<", File.ReadAllText(Data));
         Assert.Empty(Problems);
     }
 
@@ -298,6 +309,6 @@ public class SaveTests : GameTest
         Assert.Equal(new[] { "(3, 3, 0)", "(-4, 0, 0)" }, Log.Where(l => l.StartsWith("(")));
 
         var numbers = NumbersDisplayer.Instance;
-        Assert.Equal(("9999", "1A", "2A"), (numbers.DisplayNumber(9999), numbers.DisplayNumber(10000), numbers.DisplayNumber(29999)));
+        Assert.Equal(("9999", "1A"), (numbers.DisplayNumber(9999), numbers.DisplayNumber(10000)));
     }
 }

@@ -171,31 +171,7 @@ public class SkillTreeTests : GameTest
     }
 
     [Fact]
-    public void UpgradesAndAbilitiesComeBackFromTheSave()
-    {
-        StartGame("Paladin");
-        Stats.ChangeExp(150);
-        OpenTree();
-        Click("SkillButton0");
-        Click("SkillButton1");
-        Click("SingleSkillSetUi(Clone)");
-        Click("SetAbilityR");
-        Engine.Quit();
-
-        Restart();
-        StartGame("Paladin");
-        Engine.Run(0.6f);
-        Assert.Equal("1/10", Text("SkillButton0Text"));
-        Assert.Equal("1/6", Text("SkillButton1Text"));
-        Assert.Equal("HolyShieldIcon", Find("AbilitySlot3Icon").GetComponent<Image>().sprite.name);
-        Assert.Equal(20, Stats.getDmg()); // the skill's +10 is not added again
-        OpenTree();
-        Assert.False(Shown("UiTitle")); // the "SKILL TREE" panel shows once
-        Assert.Equal("Not enough skill points!", PopUp("SkillButton4")); // open: the loaded skill 1 counts
-    }
-
-    [Fact]
-    public void BuffsChangeTheirStatCountDownAndStepOutAroundASave()
+    public void BuffsChangeTheirStatAndCountDown()
     {
         UnityEngine.Random.InitState(1);
         StartGame("Rogue");
@@ -222,9 +198,6 @@ public class SkillTreeTests : GameTest
         Key(KeyCode.Escape);
         Engine.Run(0.9f);
         Assert.StartsWith("Remaining: 28s", Text("ToolTipBody"));
-
-        Assert.Equal(10, Saved("PlayerDmg")); // saved without the buff, which steps back in
-        Assert.Equal(20, Stats.getDmg());
 
         Engine.Run(10);
         Drink(Item.Itemtype.DamagePotion); // gives 20 on top

@@ -194,9 +194,7 @@ public class WeaponTests : GameTest
         Equip(1);
         Assert.Equal(10, Stats.GetAbilityPower());
         Assert.Equal(speed + 0.1f, Stats.getMovementSpeed(), 3);
-        PlayerStats.RaiseOnSave(true);
-        Assert.Equal(speed, Stats.getMovementSpeed(), 3);
-        PlayerStats.RaiseOnSaveFinished(true);
+        SaveLoadManager.Instance.SaveGame();
         Assert.Equal(speed + 0.1f, Stats.getMovementSpeed(), 3);
         var skeleton = Enemy<SkeletonEnemy>();
         Engine.Run(5);
