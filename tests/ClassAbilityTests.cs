@@ -205,7 +205,9 @@ public class ClassAbilityTests : GameTest
     public void TankAbilities()
     {
         StartWith("Tank", 0, 1, 2, 3, -1, -1); // Shield up Q, Turtle in Space, Not today X, Sneaky tank R
-        Wait(91);
+        Engine.Run(0.5f); // the slots are set half a second after the load
+        Assert.Equal("99", Text("AbilitySlot1Cooldown")); // turtle: 100 less 1 an upgrade, as when unlocked in the tree
+        Wait(100);
         Tap(KeyCode.Q); // the shield object on the player, 3 s
         Assert.Equal(Player, Find("TankShield(Clone)").transform.parent);
         Tap(KeyCode.Space); // turtle: 2 s without moving nor taking damage

@@ -11,7 +11,7 @@ public class TurtleSkill : InteractableSkill
         base.ActivateThis(fromLoad);
 
         MaxUpgrades = 8;
-        Cooldown = StartingCooldown - whichUpgrade * 10;
+        Cooldown = StartingCooldown - whichUpgrade;
     }
 
     protected override int getMaxUpgrades()
