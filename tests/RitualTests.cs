@@ -208,6 +208,15 @@ public class RitualTests : GameTest
         Assert.NotEqual(10000, goal);
         Hit(goal - 1, "GoldOre");
         Hit(1, "AnimaCrystal");
+
+        // A fire debuff renewed after 2 s: the running one stops, the flame lasts 5 s from the renewal and is then gone
+        Enemy.SetDebuff(DebuffsManager.GlobalDebuffTimer, 0, 0);
+        Engine.Run(2);
+        Enemy.SetDebuff(DebuffsManager.GlobalDebuffTimer, 0, 0);
+        Engine.Run(4.5f);
+        Assert.True(Enemy.HasFlameDebuff());
+        Engine.Run(1);
+        Assert.False(Enemy.HasFlameDebuff());
         Assert.Empty(Problems);
     }
 }

@@ -286,6 +286,7 @@ public class BigDungeonEnemy : MonoBehaviour, IDamageable, IDebuffable
     {
         if (time <= 0)
         {
+            debuffs[whichDebuff] = null;
             if (onDecay != null)
             {
                 onDecay(whichDebuff, transform);
@@ -297,7 +298,7 @@ public class BigDungeonEnemy : MonoBehaviour, IDamageable, IDebuffable
         {
             takeDamage(dmg, -4, null);
         }
-        StartCoroutine(SetDebuffTimer(time - 1, dmg, whichDebuff));
+        yield return SetDebuffTimer(time - 1, dmg, whichDebuff);
     }
     #endregion
 
