@@ -158,6 +158,13 @@ public class DungeonTests : GameTest
         Engine.Press(KeyCode.P);
         Engine.Run(0.3f);
         Assert.True(Health < health && (health - Health) % 14 == 0, "health " + Health); // 4 + level 5 + 5 as boss
+        Engine.Release(KeyCode.P);
+        var boss = (NoInputEnemy)Enemies[0];
+        boss.SpawnStomp(P.position); // two stomps hold him, the first one's hit kills him
+        boss.SpawnStomp(P.position);
+        Stats.takeDamage(Health - 1, -1);
+        Engine.Run(1.1f);
+        Assert.Equal((Vector3.zero, "100/100", 0), (P.position, Text("HealthText"), Named("Stomp(Clone)").Length)); // woke in town unhurt
         Assert.Empty(Problems);
     }
 
