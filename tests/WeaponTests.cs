@@ -166,6 +166,8 @@ public class WeaponTests : GameTest
         Engine.Run(0.04f);
         Assert.Equal(1 - 30 / 40f, Health(skeleton), 3);
         Assert.Equal(before + 2, Attacks(whip));
+        Engine.Step();
+        Assert.True(skeleton == null); // the double shot hits too: 20 more of the 10 left
         Assert.Empty(Problems);
     }
 

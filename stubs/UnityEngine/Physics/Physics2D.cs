@@ -61,7 +61,10 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         [field: SerializeField] public bool isTrigger { get; set; }
-        [field: SerializeField] public Vector2 offset { get; set; }
+        [SerializeField] Vector2 m_Offset;
+        internal bool m_Reshaped;
+        // A changed offset rebuilds the shape, as in Unity: on the next step its contacts end (Exit) and begin again (Enter).
+        public Vector2 offset { get => m_Offset; set { m_Reshaped |= value != m_Offset; m_Offset = value; } }
         public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>(true);
         internal Vector2 Center => transform.TransformPoint(offset);
         public abstract Bounds bounds { get; }
@@ -165,10 +168,12 @@ namespace UnityEngine
                     now.Add((a, b, a.isTrigger || b.isTrigger));
                 }
 
-            foreach (var (a, b, trigger) in s_Contacts.ToArray())
-                if (!now.Contains((a, b, trigger))) Notify(a, b, trigger, "Exit");
+            var kept = s_Contacts.Where(k => now.Contains(k) && !k.a.m_Reshaped && !k.b.m_Reshaped).ToHashSet();
+            foreach (var c in colliders) c.m_Reshaped = false;
+            foreach (var (a, b, trigger) in s_Contacts.Except(kept).ToArray())
+                Notify(a, b, trigger, "Exit");
             foreach (var (a, b, trigger) in now)
-                Notify(a, b, trigger, s_Contacts.Contains((a, b, trigger)) ? "Stay" : "Enter");
+                Notify(a, b, trigger, kept.Contains((a, b, trigger)) ? "Stay" : "Enter");
             s_Contacts = now;
         }
 
