@@ -48,7 +48,9 @@ public static class Play
             case "drop":
                 var names = w[2].Split(' ');
                 Engine.Drop(Find(w[1]), Find(names[0])); break;
-            case "goto": GameManager.instance.Player.position = Find(w[1]).transform.position; break;
+            case "goto":
+                if (GameManager.instance == null) throw new ArgumentException("no player before the Game scene");
+                GameManager.instance.Player.position = Find(w[1]).transform.position; break;
             case "show": Show(); break;
             case "quit": Engine.Quit(); return false;
             default: Console.WriteLine("? unknown command " + w[0]); break;
