@@ -13,16 +13,17 @@ public class PlayerInventory : MonoBehaviour, ILoadSave, IResetable
     public bool opened;
 
     private const int WeaponSlot = 2;
+    private bool loaded;
 
     private void Awake()
     {
         for (int i = 0; i < inventorySize; i++) slots.Add(null);
     }
 
-    //the weapon the scene gives a new game, or the loaded one, goes into the hand
+    //the weapon the scene gives a new game goes into the hand (a loaded one is handed over by LoadData)
     private void Start()
     {
-        HandOverWeapon();
+        if (!loaded) HandOverWeapon();
     }
 
     public bool isFull()
@@ -134,6 +135,7 @@ public class PlayerInventory : MonoBehaviour, ILoadSave, IResetable
 
     public void LoadData(DataToLoadSave data)
     {
+        loaded = true;
         for (int i = 0; i < slots.Count && i < data.InventorySlots.Count; i++)
         {
             slots[i] = data.InventorySlots[i];
