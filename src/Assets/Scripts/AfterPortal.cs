@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // On each level portal prefab (ChangeDungeonLvlManager's DungeonPortals, with a Collider2D); its child 0 marks where

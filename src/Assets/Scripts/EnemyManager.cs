@@ -98,7 +98,6 @@ public class EnemyManager : MonoBehaviour
     {
         if (whichDeath == 1) return; // died in the big dungeon, not in this one
         ClearEnemies();
-        foreach (Transform projectile in EnemyProjectilesContainer) projectile.gameObject.SetActive(false); // at once: Destroy waits for the frame end, and a later stomp in it would hit him as he wakes
         GameManager.instance.destroyAllProjectiles();
     }
 }

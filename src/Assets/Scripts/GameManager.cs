@@ -87,6 +87,7 @@ public class GameManager : MonoBehaviour
     {
         foreach (Transform projectile in EnemyManager.Instance.EnemyProjectilesContainer)
         {
+            projectile.gameObject.SetActive(false); // at once: Destroy waits for the frame's end, and a projectile's Update in it would still hit
             Destroy(projectile.gameObject);
         }
     }

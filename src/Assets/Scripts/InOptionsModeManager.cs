@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // On the options manager object in the Game scene; OptionsUi is the options menu, hidden until Escape opens it.

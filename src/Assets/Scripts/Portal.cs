@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // On the town's portal to the dungeon (with a Collider2D); its child 0 marks where the player arrives in the dungeon.

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // On an NPC's talk trigger (a trigger collider on the NPC): shows the NPC's speech bubble while the player is near.
