@@ -167,6 +167,7 @@ public class SaveTests : GameTest
         Assert.False(Shown("Buff(Clone)") || Icon("ShortCut2") || Icon("AbilitySlot0Icon"));
         Assert.Equal(10, Stats.getDmg());
         Assert.Equal("LvL 1", Text("LvLText"));
+        Assert.Equal((9, "WhipWeapon(Clone)"), (Inventory.ListOfEquipment[2].Availability, Find("WeaponParent").transform.Cast<Transform>().Single().name)); // a new game's whip in hand
         Assert.Equal(1, Find("ResetNpc").GetComponent<ResetNpc>().getResets());
         Assert.True(change.isActive);
         Assert.False(Shown("ResetUi"));

@@ -105,6 +105,7 @@ public class StartTests : GameTest
 
         // a new game's whip in the hand: Mouse0 kills the dungeon's enemies for gold and exp
         Assert.Equal("WhipWeapon(Clone)", Find("WeaponParent").transform.GetChild(0).name);
+        Random.InitState(3); // the dungeon's enemies stand apart
         Player.position = Find("DungeonPortal").transform.position;
         Engine.Step();
         var enemy = Object.FindObjectOfType<Enemy>();

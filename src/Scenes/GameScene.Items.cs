@@ -48,7 +48,7 @@ public static partial class GameScene
         var weaponParent = Obj("WeaponParent", Player.transform);
         weaponParent.AddComponent<AudioSource>().playOnAwake = false;
         weaponParent.AddComponent<WeaponParent>();
-        inventory.ListOfEquipment[2] = new Weapon(1, 0, 6, -1); // a new game's weapon: the whip (a loaded save replaces it)
+        inventory.startingWeapon = new Weapon(1, 0, 6, -1); // a new game's weapon and a reset's: the whip (a loaded save brings its own)
         Abilities();
 
         // World items, their labels, loot, the use of items, the equipment's bonus stats

@@ -11,6 +11,8 @@ public class PlayerInventory : MonoBehaviour, ILoadSave, IResetable
     public List<Item> ListOfEquipment = new List<Item> { null, null, null };
     //the inventory ui is open (no attacks then)
     public bool opened;
+    //the weapon a new game starts with, set by the scene: a reset puts it back in hand
+    public Item startingWeapon;
 
     private const int WeaponSlot = 2;
     private bool loaded;
@@ -20,10 +22,12 @@ public class PlayerInventory : MonoBehaviour, ILoadSave, IResetable
         for (int i = 0; i < inventorySize; i++) slots.Add(null);
     }
 
-    //the weapon the scene gives a new game goes into the hand (a loaded one is handed over by LoadData)
+    //a new game's weapon goes into the hand (a loaded one is handed over by LoadData)
     private void Start()
     {
-        if (!loaded) HandOverWeapon();
+        if (loaded) return;
+        ListOfEquipment[WeaponSlot] = startingWeapon;
+        HandOverWeapon();
     }
 
     public bool isFull()
@@ -154,11 +158,12 @@ public class PlayerInventory : MonoBehaviour, ILoadSave, IResetable
         data.Equipment = new List<Item>(ListOfEquipment);
     }
 
-    //the reset takes everything the player carries
+    //the reset takes everything the player carries and starts him over with a new game's weapon
     public void ResetThis()
     {
         for (int i = 0; i < slots.Count; i++) slots[i] = null;
         for (int i = 0; i < ListOfEquipment.Count; i++) ListOfEquipment[i] = null;
+        ListOfEquipment[WeaponSlot] = startingWeapon;
         HandOverWeapon();
         Refresh();
     }
