@@ -86,6 +86,13 @@ public class ClassAbilityTests : GameTest
         Assert.True(enemies[1] == null); // killed
         Assert.Equal(40, Hp(enemies[0]));
         Assert.Equal(0, Count("*spinningShuriken"));
+        Wait(12);
+        Tap(KeyCode.Space); // a spinning shuriken that expires (after 7 s) while X waits its turn is not thrown
+        Engine.Run(6.85f);
+        int thrown = Count("*shuriken");
+        Tap(KeyCode.X);
+        Engine.Run(0.3f);
+        Assert.Equal(thrown, Count("*shuriken"));
 
         SetAbility<ShurikenRainSkill>(0);
         SetAbility<ShurikenStorm>(1);
@@ -182,6 +189,10 @@ public class ClassAbilityTests : GameTest
         Assert.Equal(0, Buffs("ThornBuff"));
         Assert.Equal(11, Buffs("MovementspeedBuff"));
         Assert.Equal(0.7f + 1.1f, Stats.getMovementSpeed(), 3);
+        Engine.Run(2.2f);
+        Tap(KeyCode.X); // the frontal again: the cooldown the form reset counts from its start
+        Engine.Run(1.05f);
+        Assert.Equal("11", Text("AbilitySlot2Cooldown"));
 
         SetAbility<TrippleThornStacks>(0);
         SetAbility<ThornJump>(1);

@@ -128,7 +128,13 @@ public class DungeonTests : GameTest
         P.position = new Vector3(59.5f, -0.5f); // only the first one sees him
         Engine.Step();
         Assert.True(Said("GREEN LIGHT!"));
-        Engine.Run(3.1f);
+        Engine.Run(1f);
+        Tap(KeyCode.Escape); // paused longer than the green light's 3 s: the 2 s left still pass after it
+        Engine.Run(5f);
+        Tap(KeyCode.Escape);
+        Engine.Run(1.5f);
+        Assert.NotEqual("HappyGirlRed", Sprite(girl));
+        Engine.Run(0.6f);
         Assert.True(Said("RED LIGHT!"));
         Engine.Run(0.2f);
         Assert.Equal("HappyGirlRed", Sprite(girl));
@@ -180,9 +186,13 @@ public class DungeonTests : GameTest
         BuffsManager.Instance.InitBuff(BuffType.Thorn, 60); // the potions' buffs
         BuffsManager.Instance.InitBuff(BuffType.Lifesteal, 60);
         Engine.Press(KeyCode.Mouse0);
-        Aim(es[0], 1.2f);
+        Aim(es[0], 1.15f);
         Assert.Equal(0.75f, BarScale(es[0])); // 10 of 40, as it came near
-        Aim(es[0], 10f); // knocked back, it still swings once: 6 * 100 / (100 + defense)
+        Engine.Release(KeyCode.Mouse0);
+        Aim(es[0], 1f);
+        Assert.Equal(4, Health); // it swings once: 6 * 100 / (100 + defense)
+        Engine.Press(KeyCode.Mouse0);
+        Aim(es[0], 10f); // knocked back at each swing of the whip
         Engine.Release(KeyCode.Mouse0);
         Assert.True(es[0] == null);
         Assert.Equal(("3", 3 / 50f), (Text("GoldText"), Find("ExpBar").GetComponent<Image>().fillAmount)); // 2 + level 1

@@ -144,6 +144,9 @@ public class ItemTests : GameTest
     public void EquipmentAddsItsBonusStats()
     {
         StartGame();
+        var rolled = Enumerable.Range(0, 400).Select(_ => new ItemExtraStat(4, 10).getStatsString()).ToList(); // every stat can be rolled
+        Assert.Contains(rolled, r => r.EndsWith(" LifeSteal"));
+        Assert.Contains(rolled, r => r.EndsWith(" ThornStat"));
         Stats.ChangeLuckPercent(95); // near the caps, as upgrades would bring them
         Stats.ChangeCritPercent(98);
         Stats.ChangeDoubleShot(99);
@@ -160,6 +163,15 @@ public class ItemTests : GameTest
         Use(Find("HeadSlot")); // taken off
         Assert.Equal(("100/100", 10, 95, 98f, 99f), (Text("HealthText"), Stats.GetProgress().Damage, Stats.getLuck(), Stats.getCrit(), Stats.getDoubleShotPercent()));
         Assert.Equal(0.97f, Stats.getAttackSpeedMod(), 3);
+
+        (extra.BonusLuck, extra.BonusCrit, extra.BonusDoubleShot, extra.BonusAttackSpeed) = (3, 1, 1, 2); // under the caps alone, not together
+        var chest = new ChestPlate(1, 0, -1);
+        (chest.extraStat.BonusLuck, chest.extraStat.BonusCrit, chest.extraStat.BonusDoubleShot, chest.extraStat.BonusAttackSpeed) = (3, 2, 2, 2);
+        Give(chest);
+        Use(Slot(0));
+        Use(Slot(1));
+        Assert.Equal((100, 100f, 100f), (Stats.getLuck(), Stats.getCrit(), Stats.getDoubleShotPercent()));
+        Assert.Equal(1f, Stats.getAttackSpeedMod(), 3);
     }
 
     [Fact]

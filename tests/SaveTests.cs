@@ -110,7 +110,7 @@ public class SaveTests : GameTest
     // A head with +5 damage and a damage potion: the save holds the player's own damage, both come back after
     void EquipHeadAndDrinkDamagePotion()
     {
-        Inventory.AddItem(new Item { itemType = Item.Itemtype.Head, Availability = 1, extraStat = new ItemExtraStat(-1, 0) { BonusDmg = 5 } });
+        Inventory.AddItem(new Item { itemType = Item.Itemtype.Head, Availability = 1, extraStat = new ItemExtraStat(-1, 0) { BonusDmg = 5, BonusLifesteal = 10 } });
         Inventory.AddItem(new Item { itemType = Item.Itemtype.DamagePotion });
         Key(KeyCode.Tab);
         Engine.Drop(Find("InventorySlot0"), Find("HeadSlot"));
@@ -128,6 +128,10 @@ public class SaveTests : GameTest
         SaveLoadManager.Instance.SaveGame();
         Assert.Contains("<PlayerDmg>10<", File.ReadAllText(Data));
         Assert.Equal(30, Stats.getDmg());
+        BuffsManager.Instance.InitBuff(BuffType.Immortal, 60);
+        SaveLoadManager.Instance.SaveGame();
+        Stats.takeDamage(500, 0);
+        Assert.Equal("1/100", Text("HealthText")); // still immortal after the save
 
         Restart();
         StartGame();
@@ -171,6 +175,12 @@ public class SaveTests : GameTest
         Assert.Equal(1, Find("ResetNpc").GetComponent<ResetNpc>().getResets());
         Assert.True(change.isActive);
         Assert.False(Shown("ResetUi"));
+        Stats.takeDamage(50, 0);
+        Stats.tryLifeSteal(100); // the head's bonus stats went with the reset
+        Assert.Equal("50/100", Text("HealthText"));
+        EquipHeadAndDrinkDamagePotion();
+        SaveLoadManager.Instance.SaveGame();
+        Assert.Contains("<PlayerDmg>10<", File.ReadAllText(Data));
         Assert.Empty(Problems);
     }
 

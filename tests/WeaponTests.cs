@@ -237,8 +237,10 @@ public class WeaponTests : GameTest
         float side = Mathf.Sign(skeleton.transform.position.x - 60);
         Beside(skeleton, new Vector3(-0.2f * side, 0));
         Engine.SetMouse(new Vector3(60 + 10 * side, skeleton.transform.position.y));
+        float from = Player.position.x;
         TapKey(KeyCode.Mouse1);
         Engine.Run(0.3f);
+        Assert.InRange((Player.position.x - from) * side, 0.6f, 0.7f); // 2 a second, whatever the mouse's depth
         Assert.InRange((skeleton.transform.position.x - Player.position.x) * side, 0.3f, 0.4f);
         Assert.True(skeleton.agent.isStopped);
         Assert.False(Held.gameObject.activeSelf);
@@ -274,6 +276,28 @@ public class WeaponTests : GameTest
         Assert.Equal("NecroSkeletonDead", companion.GetComponent<SpriteRenderer>().sprite.name);
         Engine.Run(2);
         Assert.Equal(0, spawner.childCount);
+        Assert.Empty(Problems);
+    }
+
+    [Fact]
+    public void SpearRunPullsEveryCaughtEnemyWhenOneDies()
+    {
+        StartWith(10, 0, 4);
+        Equip(0);
+        var skeleton = Enemy<SkeletonEnemy>();
+        var shadow = Enemy<ShadowEnemy>();
+        Engine.Run(5);
+        Player.position = new Vector3(58.2f, 0);
+        skeleton.agent.Warp(new Vector3(58.5f, 0));
+        shadow.agent.Warp(new Vector3(58.8f, 0));
+        Engine.SetMouse(new Vector3(70, 0));
+        TapKey(KeyCode.Mouse1);
+        Engine.Run(0.3f);
+        Assert.True(skeleton.agent.isStopped && shadow.agent.isStopped); // both caught
+        skeleton.GetComponentInChildren<IDamageable>().takeDamage(100, 6, null); // the first one dies on the way
+        Engine.Run(0.3f);
+        Assert.True(skeleton == null);
+        Assert.InRange(shadow.transform.position.x - Player.position.x, 0.2f, 0.4f); // the other still pulled along
         Assert.Empty(Problems);
     }
 }

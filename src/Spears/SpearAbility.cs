@@ -27,7 +27,7 @@ public class SpearAbility : WeaponAbility
     private IEnumerator Run()
     {
         Transform player = GameManager.instance.Player;
-        Vector2 dir = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - player.position).normalized;
+        Vector2 dir = ((Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - player.position)).normalized;
         catcher = Instantiate(catcherPf, player);
         catcher.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg - 90); // its up toward the mouse
         player.GetComponent<PlayerMovement>().LockMove(true);

@@ -91,9 +91,9 @@ public class BonusStatsManager : MonoBehaviour, IResetable
                 BonusAp += ItemInfo[ItemInfo.Count - 1][0];
                 BonusDmg += ItemInfo[ItemInfo.Count - 1][1];
                 BonusHp += ItemInfo[ItemInfo.Count - 1][2];
-                if (PlayerStats.getAttackSpeedMod() * 100 + ItemInfo[ItemInfo.Count - 1][3] >= 100)
+                if (PlayerStats.getAttackSpeedMod() * 100 + BonusAttackSpeed + ItemInfo[ItemInfo.Count - 1][3] >= 100)
                 {
-                    float dif = 100 - PlayerStats.getAttackSpeedMod() * 100;
+                    float dif = 100 - PlayerStats.getAttackSpeedMod() * 100 - BonusAttackSpeed;
                     BonusAttackSpeed += (int)System.Math.Round(dif);
                     ItemInfo[ItemInfo.Count - 1][3] = (int)System.Math.Round(dif);
                 }
@@ -101,9 +101,9 @@ public class BonusStatsManager : MonoBehaviour, IResetable
                 {
                     BonusAttackSpeed += ItemInfo[ItemInfo.Count - 1][3];
                 }
-                if (PlayerStats.getLuck() + ItemInfo[ItemInfo.Count - 1][4] >= 100)
+                if (PlayerStats.getLuck() + BonusLuck + ItemInfo[ItemInfo.Count - 1][4] >= 100)
                 {
-                    int dif = 100 - PlayerStats.getLuck();
+                    int dif = 100 - PlayerStats.getLuck() - BonusLuck;
                     BonusLuck += dif;
                     ItemInfo[ItemInfo.Count - 1][4] = dif;
                 }
@@ -111,9 +111,9 @@ public class BonusStatsManager : MonoBehaviour, IResetable
                 {
                     BonusLuck += ItemInfo[ItemInfo.Count - 1][4];
                 }
-                if (PlayerStats.getDoubleShotPercent() + ItemInfo[ItemInfo.Count - 1][5] >= 100)
+                if (PlayerStats.getDoubleShotPercent() + BonusDoubleShot + ItemInfo[ItemInfo.Count - 1][5] >= 100)
                 {
-                    float dif = 100 - (int)PlayerStats.getDoubleShotPercent();
+                    float dif = 100 - (int)PlayerStats.getDoubleShotPercent() - BonusDoubleShot;
                     BonusDoubleShot += (int)System.Math.Round(dif);
                     ItemInfo[ItemInfo.Count - 1][5] = (int)System.Math.Round(dif);
                 }
@@ -121,9 +121,9 @@ public class BonusStatsManager : MonoBehaviour, IResetable
                 {
                     BonusDoubleShot += ItemInfo[ItemInfo.Count - 1][5];
                 }
-                if (PlayerStats.getCrit() + ItemInfo[ItemInfo.Count - 1][6] >= 100)
+                if (PlayerStats.getCrit() + BonusCrit + ItemInfo[ItemInfo.Count - 1][6] >= 100)
                 {
-                    float dif = 100 - (int)PlayerStats.getCrit();
+                    float dif = 100 - (int)PlayerStats.getCrit() - BonusCrit;
                     BonusCrit += (int)System.Math.Round(dif);
                     ItemInfo[ItemInfo.Count - 1][6] = (int)System.Math.Round(dif);
                 }
@@ -153,6 +153,7 @@ public class BonusStatsManager : MonoBehaviour, IResetable
 
     public void ResetThis()
     {
+        UpdateStats(true); // the bonuses step out of the player's stats before they are zeroed
         StandartStats();
     }
 
@@ -169,5 +170,8 @@ public class BonusStatsManager : MonoBehaviour, IResetable
         BonusDoubleShot = 0;
         BonusCrit = 0;
         BonusDefense = 0;
+        BonusLifeSteal = 0;
+        BonusThornstat = 0;
+        ItemInfo.Clear();
     }
 }

@@ -24,12 +24,12 @@ public class ItemExtraStat
 
     [DataMember] private string BonusStatsString = "Extra Stats:" + "\n";
 
-    private System.Random rnd = new System.Random();
+    private static System.Random rnd = new System.Random();
 
     public ItemExtraStat(int Rarity, int LvL)
     {
         int hasStat = rnd.Next(0, 101);
-        int whicStat = rnd.Next(0, 8);
+        int whicStat = rnd.Next(0, 10);
         int HpApDmgDivider = 1;
         switch (Rarity)
         {

@@ -83,7 +83,7 @@ public class NoInputEnemy : Enemy, IEnemy
     {
         if (onPause)
         {
-            startingTime += Time.deltaTime;
+            timeItShouldReach += Time.deltaTime;
         }
         if (checkUpdateStop())
         {
@@ -150,7 +150,7 @@ public class NoInputEnemy : Enemy, IEnemy
         base.Continue();
         if (isActive)
         {
-            float timeRemaining = timeItShouldReach - startingTime;
+            float timeRemaining = timeItShouldReach - Time.time;
 
             if (timeRemaining < 0)
             {

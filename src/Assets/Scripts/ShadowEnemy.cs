@@ -58,9 +58,9 @@ public class ShadowEnemy : Enemy, IEnemy
     }
     private void Update()
     {
-        if (isDashing)
+        if (isDashing && onPause)
         {
-            startingTime += Time.deltaTime;
+            timeItShouldReach += Time.deltaTime;
         }
         if (checkUpdateStop())
         {
@@ -105,7 +105,7 @@ public class ShadowEnemy : Enemy, IEnemy
             return;
         }
 
-        float timeRemaining = timeItShouldReach - startingTime;
+        float timeRemaining = timeItShouldReach - Time.time;
 
         if (timeRemaining < 0)
         {
@@ -137,6 +137,7 @@ public class ShadowEnemy : Enemy, IEnemy
     }
     private IEnumerator dash(float timeRemaining)
     {
+        timeItShouldReach = Time.time + timeRemaining;
         agentCol.enabled = false;
         col.enabled = true;
         isDashing = true;

@@ -327,9 +327,9 @@ class SkeletonCopy : MonoBehaviour, IDamageable
         TextFeedback.Instance.InitFeedback((int)dmg, "Health", gameObject, false, false, ColorAssets.Instance.NeutralDamage);
         health -= dmg;
         float dmgAfter = dmg;
-        if (health - dmg <= 0)
+        if (health <= 0)
         {
-            dmgAfter = dmg - health;
+            dmgAfter = dmg + health;
         }
         if (caller != null)
         {

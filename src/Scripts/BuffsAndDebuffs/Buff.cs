@@ -324,6 +324,7 @@ public class Buff : MonoBehaviour, IResetable, IPausable
                 break;
 
             case BuffType.Immortal:
+                stats.CanDie(false);
                 break;
 
             default:

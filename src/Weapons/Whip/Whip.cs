@@ -14,6 +14,7 @@ public class Whip : MonoBehaviour, IWeapon
     private Collider2D thisCol;
 
     private bool isDoubleShot;
+    private Coroutine lastAttackAnimation;
 
 
     // If Col has IDamagabe theen it will get damaged if its not the player
@@ -91,7 +92,8 @@ public class Whip : MonoBehaviour, IWeapon
     private void WhipAttack(bool isDoubleShot)
     {
         audioS.PlayOneShot(AudioManager.Instance.PlayerSwordSound);
-        StartCoroutine(WhipAnimation(isDoubleShot));
+        if (lastAttackAnimation != null) StopCoroutine(lastAttackAnimation);
+        lastAttackAnimation = StartCoroutine(WhipAnimation(isDoubleShot));
     }
 
     // Activates the animation and makes the whip damage while doing that

@@ -80,9 +80,9 @@ namespace UnityEngine
             }
         }
 
-        // Screen and world are one to one in the stand-in.
-        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
+        // Screen and world are one to one in the stand-in; a screen point's z is its depth in front of the camera, as in Unity.
+        public Vector3 ScreenToWorldPoint(Vector3 position) => new Vector3(position.x, position.y, transform.position.z + position.z);
+        public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x, position.y, position.z - transform.position.z);
     }
 
     public static class Debug

@@ -25,9 +25,8 @@ public class Collidable : MonoBehaviour
 
             OnCollide(this.hits[i]);
 
-            CleanHits();
-
         }
+        CleanHits();
     }
 
     protected virtual void OnCollide(Collider2D coll)

@@ -7,6 +7,7 @@ using UnityEngine.Tilemaps;
 public sealed class GetNavMesh
 {
     private static GetNavMesh _instance;
+    private const float maxSearchDistance = 100f; //no walkable area within it: the point stays where it is
     public static GetNavMesh instance()
     {
         if (_instance == null)
@@ -39,6 +40,10 @@ public sealed class GetNavMesh
 
             return navHit.position;
         }
+        if (dist > maxSearchDistance)
+        {
+            return origin;
+        }
 
         return getOuterCircleNavMesh(origin, dist + 0.3f);
 
@@ -67,6 +72,10 @@ public sealed class GetNavMesh
         if (NavMesh.SamplePosition(origin, out navHit, dist, -1))
         {
             return navHit.position;
+        }
+        if (dist > maxSearchDistance)
+        {
+            return origin;
         }
         return RecursiveWarpToNearestNavMesh(origin, dist + 0.5f);
     }

@@ -223,6 +223,9 @@ public class Item
             case Itemtype.AnimaPile:
                 return "Right click to get 100 Anima";
             case Itemtype.Weapon:
+            case Itemtype.Pickaxe:
+            case Itemtype.Axe:
+            case Itemtype.Hoe:
 
                 switch (Availability)
                 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // On the player object, next to PlayerStats (the player's health, shown on the health bar UI).
-public class HealthBar : MonoBehaviour
+public class HealthBar : MonoBehaviour, IResetable
 {
     [SerializeField] private Image healthFill;
     [SerializeField] private TextMeshProUGUI healthText;
@@ -84,6 +84,17 @@ public class HealthBar : MonoBehaviour
         }
         RefreshBar();
         OnDeath?.Invoke(whichDeath);
+    }
+
+    //A reset starts the player over with full health (a lower max health would leave the damage taken above it)
+    public void ResetThis()
+    {
+        damageTaken = 0;
+        RefreshBar();
+    }
+
+    public void StandartStats()
+    {
     }
 
     public void RefreshBar()

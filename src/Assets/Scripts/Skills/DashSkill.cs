@@ -134,7 +134,7 @@ public class OneShuriken : InteractableSkill
     private void SpawnOneShuriken()
     {
         Vector3 mousedir = Camera.main.ScreenToWorldPoint(Input.mousePosition) - GameManager.instance.Player.position;
-        Vector2 msPos = mousedir.normalized;
+        Vector2 msPos = ((Vector2)mousedir).normalized;
 
         Ray2D ray = new Ray2D(GameManager.instance.Player.position, msPos);
         Vector2 dist = ray.GetPoint(5f);

@@ -29,13 +29,13 @@ public class PaladinManager : MonoBehaviour
     public void JumpToNearestStone()
     {
         Vector2 dest = getNearestStonePos();
-        if (dest == Vector2.zero) { return; }
+        if (float.IsPositiveInfinity(dest.x)) { return; }
         GameManager.instance.Player.position = GetNavMesh.instance().getNearestNavMesh(dest);
     }
     private Vector2 getNearestStonePos() 
     {
         Vector2 mosPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 nearest = Vector2.zero;
+        Vector2 nearest = Vector2.positiveInfinity;
         foreach (HolyStone stone in new List<HolyStone>(currentHolyStones))
         {
             if (Vector2.Distance(stone.transform.position, mosPos) < 0.3f && Vector2.Distance(stone.transform.position, mosPos) < Vector2.Distance(nearest, mosPos))

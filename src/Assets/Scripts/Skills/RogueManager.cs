@@ -33,9 +33,10 @@ public class RogueManager : MonoBehaviour
         {
             if (shuriken == null) { continue; }
             yield return new WaitForSeconds(0.2f);
+            if (shuriken == null) { continue; }
             Destroy(shuriken.gameObject);
             Vector3 mousedir = Camera.main.ScreenToWorldPoint(Input.mousePosition) - GameManager.instance.Player.position;
-            Vector2 msPos = mousedir.normalized;
+            Vector2 msPos = ((Vector2)mousedir).normalized;
 
             Ray2D ray = new Ray2D(GameManager.instance.Player.position, msPos);
             Vector2 dist = ray.GetPoint(400f);

@@ -91,7 +91,7 @@ public class BigDungeonEnemy : MonoBehaviour, IDamageable, IDebuffable
         {
             HighestDamageToReach = 10000;
         }
-        DamageForNextReward = HighestDamageToReach - DamageDone;
+        DamageForNextReward = (HighestDamageToReach / 2.75f) - DamageDone;
         Debug.Log(HighestDamageToReach);
     }
 

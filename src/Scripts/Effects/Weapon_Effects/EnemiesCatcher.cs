@@ -15,7 +15,7 @@ public class EnemiesCatcher : MonoBehaviour
         {
             if (item == null)
             {
-                return;
+                continue;
             }
 
             if (item.parent.GetComponent<Enemy>() != null)

@@ -42,7 +42,7 @@ public class InvincibleSkill: InteractableSkill
 
     protected override void OnUpgrade()
     {
-        Cooldown = StartingCooldown;
+        Cooldown = StartingCooldown - whichUpgrade;
     
         if (!isSet())
         {

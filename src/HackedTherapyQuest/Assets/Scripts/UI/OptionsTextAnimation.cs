@@ -8,7 +8,7 @@ public class OptionsTextAnimation : MonoBehaviour
 
     List<Animator> animators = new List<Animator>();
 
-    void Start()
+    void OnEnable()
     {
         animators = new List<Animator>(GetComponentsInChildren<Animator>());
         StartCoroutine(DoAnimation());

@@ -65,14 +65,14 @@ public class ShurikenStorm : InteractableSkill
         int howMuch = 8;
         for (int j = 0; j < 5; j++)
         {
-            Vector2 pos = GetCurrentPos();
+            Vector2 pos = GetCurrentPos() - (Vector2)GameManager.instance.Player.position;
             int currentPosAngle = 0;
-            Vector3 rotationPos = Quaternion.AngleAxis(currentPosAngle, Vector3.forward) * pos;
+            Vector3 rotationPos = GameManager.instance.Player.position + Quaternion.AngleAxis(currentPosAngle, Vector3.forward) * pos;
             for (int i = 0; i < howMuch; i++)
             {
                 RogueManager.instance.SpawnShuriken(Playerstats.getDmg(), rotationPos);
                 currentPosAngle += 360 / howMuch;
-                rotationPos = Quaternion.AngleAxis(currentPosAngle, Vector3.forward) * pos;
+                rotationPos = GameManager.instance.Player.position + Quaternion.AngleAxis(currentPosAngle, Vector3.forward) * pos;
             }
             yield return new WaitForSeconds(.5f);
         }
@@ -81,7 +81,7 @@ public class ShurikenStorm : InteractableSkill
     private Vector2 GetCurrentPos()
     {
         Vector3 start = GameManager.instance.Player.position;
-        Vector3 direction = GameManager.instance.Player.TransformPoint(Vector3.right);
+        Vector3 direction = GameManager.instance.Player.right;
 
         Ray r = new Ray(start, direction);
         return r.GetPoint(400);

@@ -118,6 +118,10 @@ public class UiAbility : MonoBehaviour, IResetable
 
     public void ResetCooldown()
     {
+        if (lastCoroutine != null)
+        {
+            StopCoroutine(lastCoroutine);
+        }
         SetOffCooldown();
     }
 
@@ -160,6 +164,7 @@ public class UiAbility : MonoBehaviour, IResetable
         }
         
         isActive = false;
+        onCooldown = false;
         SkillInHere = null;
         backGround.fillAmount = 1;
         thisCooldownText.gameObject.SetActive(false);
