@@ -107,7 +107,7 @@ public class SaveTests : GameTest
         Assert.Empty(Problems);
     }
 
-    // A head with +5 damage and a damage potion: the save holds the player's own damage, both come back after
+    // A head with +5 damage (and 10 life steal) and a damage potion: the save holds the player's own damage, both come back after
     void EquipHeadAndDrinkDamagePotion()
     {
         Inventory.AddItem(new Item { itemType = Item.Itemtype.Head, Availability = 1, extraStat = new ItemExtraStat(-1, 0) { BonusDmg = 5, BonusLifesteal = 10 } });
