@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The dungeon: enemies and bosses, damage both ways, debuffs, levels and portals, bestiary, labels, targets, options (issue 11).
+// The dungeon: enemies and bosses, damage both ways, debuffs, levels and portals, bestiary, labels, targets, options.
 public class DungeonTests : GameTest
 {
     static Transform P => GameManager.instance.Player;

@@ -6,7 +6,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using Type = Item.Itemtype;
 
-// The town's quest table, quests, tables, upgrade slots and crafting table (issue 13).
+// The town's quest table, quests, tables, upgrade slots and crafting table.
 public class TownTests : GameTest
 {
     static PlayerInventory Inventory => GameManager.instance.Player.GetComponent<PlayerInventory>();

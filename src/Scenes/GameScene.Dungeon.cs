@@ -32,7 +32,7 @@ public static partial class GameScene
             "PlayerDeadSprite", Art("PlayerDead"), "PlayerNotDeadSprite", Art("Player"),
             "skeletonAttackPf", skeletonAttack, "NoInputStompPf", DungeonPf(stomp));
 
-        // Enchant effects: the first commit holds no code for them, so plain placeholder prefabs.
+        // Enchant effects: the game holds no code for them, so plain placeholder prefabs.
         var enchanted = Add<EnemyEnchantedAssets>(Obj("EnemyEnchantedAssets"), "Sprites", new[] { Art("Enchant") });
         foreach (var f in new[] { "BuffingAura", "IncreasingPuddle", "MagicBubble", "StunSnareEnchantPf", "VoidPortalPf", "EmptyPfForBehaviours",
             "VoidPortalProjectile", "EnchantPf", "HealingAura", "FireLine", "ExplosiveArea", "DamageBubble", "Hook" })

@@ -6,7 +6,7 @@ public class AttackSpeedCalculator : MonoBehaviour
 {
     public static AttackSpeedCalculator instance { get; private set; }
 
-    [SerializeField] private float[] weaponsAttackSpeed = { 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f }; //seconds, the whip's 0.4 as its comment says
+    [SerializeField] private float[] weaponsAttackSpeed = { 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f }; //seconds
 
     private void Awake()
     {
