@@ -30,7 +30,7 @@ public class ItemExtraStat
     {
         int hasStat = rnd.Next(0, 101);
         int whicStat = rnd.Next(0, 10);
-        int HpApDmgDivider = 1;
+        int HpApDmgMax = 1;
         switch (Rarity)
         {
             case -1:
@@ -38,20 +38,20 @@ public class ItemExtraStat
                 return;
             case 0:
                 if (hasStat > 4) return;
-                HpApDmgDivider = LvL / 5;
-                if (HpApDmgDivider <= 1) HpApDmgDivider = 1;
+                HpApDmgMax = LvL / 5;
+                if (HpApDmgMax <= 1) HpApDmgMax = 1;
                 switch (whicStat)
                 {
                     case 0:
-                        BonusAp = rnd.Next(1, HpApDmgDivider);
+                        BonusAp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusAp.ToString() + " AbilityPower";
                         break;
                     case 1:
-                        BonusDmg = rnd.Next(1, HpApDmgDivider);
+                        BonusDmg = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDmg.ToString() + " Dmg";
                         break;
                     case 2:
-                        BonusHp = rnd.Next(1, HpApDmgDivider);
+                        BonusHp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusHp.ToString() + " Health";
                         break;
                     case 3:
@@ -71,7 +71,7 @@ public class ItemExtraStat
                         BonusStatsString += BonusCrit.ToString() + " Crit";
                         break;
                     case 7:
-                        BonusDefense = rnd.Next(1, HpApDmgDivider);
+                        BonusDefense = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDefense.ToString() + " Defense";
                         break;
                     case 8:
@@ -86,20 +86,20 @@ public class ItemExtraStat
                 break;
             case 1:
                 if (hasStat > 9) return;
-                HpApDmgDivider = LvL / 4;
-                if (HpApDmgDivider <= 1) HpApDmgDivider = 1;
+                HpApDmgMax = LvL / 4;
+                if (HpApDmgMax <= 1) HpApDmgMax = 1;
                 switch (whicStat)
                 {
                     case 0:
-                        BonusAp = rnd.Next(1, HpApDmgDivider);
+                        BonusAp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusAp.ToString() + " AbilityPower";
                         break;
                     case 1:
-                        BonusDmg = rnd.Next(1, HpApDmgDivider);
+                        BonusDmg = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDmg.ToString() + " Dmg";
                         break;
                     case 2:
-                        BonusHp = rnd.Next(1, HpApDmgDivider);
+                        BonusHp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusHp.ToString() + " Health";
                         break;
                     case 3:
@@ -119,7 +119,7 @@ public class ItemExtraStat
                         BonusStatsString += BonusCrit.ToString() + " Crit";
                         break;
                     case 7:
-                        BonusDefense = rnd.Next(1, HpApDmgDivider);
+                        BonusDefense = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDefense.ToString() + " Defense";
                         break;
                     case 8:
@@ -134,20 +134,20 @@ public class ItemExtraStat
                 break;
             case 2:
                 if (hasStat > 16) return;
-                HpApDmgDivider = LvL / 3;
-                if (HpApDmgDivider <= 1) HpApDmgDivider = 1;
+                HpApDmgMax = LvL / 3;
+                if (HpApDmgMax <= 1) HpApDmgMax = 1;
                 switch (whicStat)
                 {
                     case 0:
-                        BonusAp = rnd.Next(1, HpApDmgDivider);
+                        BonusAp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusAp.ToString() + " AbilityPower";
                         break;
                     case 1:
-                        BonusDmg = rnd.Next(1, HpApDmgDivider);
+                        BonusDmg = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDmg.ToString() + " Dmg";
                         break;
                     case 2:
-                        BonusHp = rnd.Next(1, HpApDmgDivider);
+                        BonusHp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusHp.ToString() + " Health";
                         break;
                     case 3:
@@ -167,7 +167,7 @@ public class ItemExtraStat
                         BonusStatsString += BonusCrit.ToString() + " Crit";
                         break;
                     case 7:
-                        BonusDefense = rnd.Next(1, HpApDmgDivider);
+                        BonusDefense = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDefense.ToString() + " Defense";
                         break;
                     case 8:
@@ -182,20 +182,20 @@ public class ItemExtraStat
                 break;
             case 3:
                 if (hasStat > 47) return;
-                HpApDmgDivider = LvL / 2;
-                if (HpApDmgDivider <= 1) HpApDmgDivider = 1;
+                HpApDmgMax = LvL / 2;
+                if (HpApDmgMax <= 1) HpApDmgMax = 1;
                 switch (whicStat)
                 {
                     case 0:
-                        BonusAp = rnd.Next(1, HpApDmgDivider);
+                        BonusAp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusAp.ToString() + " AbilityPower";
                         break;
                     case 1:
-                        BonusDmg = rnd.Next(1, HpApDmgDivider);
+                        BonusDmg = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDmg.ToString() + " Dmg";
                         break;
                     case 2:
-                        BonusHp = rnd.Next(1, HpApDmgDivider);
+                        BonusHp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusHp.ToString() + " Health";
                         break;
                     case 3:
@@ -215,7 +215,7 @@ public class ItemExtraStat
                         BonusStatsString += BonusCrit.ToString() + " Crit";
                         break;
                     case 7:
-                        BonusDefense = rnd.Next(1, HpApDmgDivider);
+                        BonusDefense = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDefense.ToString() + " Defense";
                         break;
                     case 8:
@@ -230,20 +230,20 @@ public class ItemExtraStat
                 break;
             case 4:
                 if (hasStat > 66) return;
-                HpApDmgDivider = LvL;
-                if (HpApDmgDivider <= 1) HpApDmgDivider = 1;
+                HpApDmgMax = LvL;
+                if (HpApDmgMax <= 1) HpApDmgMax = 1;
                 switch (whicStat)
                 {
                     case 0:
-                        BonusAp = rnd.Next(1, HpApDmgDivider);
+                        BonusAp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusAp.ToString() + " AbilityPower";
                         break;
                     case 1:
-                        BonusDmg = rnd.Next(1, HpApDmgDivider);
+                        BonusDmg = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDmg.ToString() + " Dmg";
                         break;
                     case 2:
-                        BonusHp = rnd.Next(1, HpApDmgDivider);
+                        BonusHp = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusHp.ToString() + " Health";
                         break;
                     case 3:
@@ -263,7 +263,7 @@ public class ItemExtraStat
                         BonusStatsString += BonusCrit.ToString() + " Crit";
                         break;
                     case 7:
-                        BonusDefense = rnd.Next(1, HpApDmgDivider);
+                        BonusDefense = rnd.Next(1, HpApDmgMax);
                         BonusStatsString += BonusDefense.ToString() + " Defense";
                         break;
                     case 8:
@@ -492,9 +492,9 @@ public class Recipe : Item
     
     public List<Item> GetRecipe()
     {
-        foreach (var VARIABLE in thisRecipe)
+        foreach (var item in thisRecipe)
         {
-            Debug.Log(VARIABLE.GetName());
+            Debug.Log(item.GetName());
         }
         return thisRecipe;
     }
@@ -705,14 +705,14 @@ public class Weapon : Item
             return new ToolTipInformation(name, lvlStatString, showDescription(), Rarity);
         }
 
-        string MainThing = GetName();
+        string weaponName = GetName();
 
         List<string> lvl_stats = new List<string>();
         lvl_stats.Add("LvL: " + getLvL());
         lvl_stats.Add("Dmg: " + Dmg);
         lvl_stats.Add(extraStat.getStatsString());
 
-        return new ToolTipInformation(MainThing, lvl_stats, showDescription(), Rarity);
+        return new ToolTipInformation(weaponName, lvl_stats, showDescription(), Rarity);
     }
 
     private void SetTool(int LvL, int whichTool)

@@ -19,7 +19,7 @@ public class NoInputEnemy : Enemy, IEnemy
 
     private int TimeBetweenMode;
     private bool isRedLight;
-    private bool lockedOptionsS;
+    private bool lockedOptions;
 
     private float startingTime; //when he was open, when he should open, i need to calc the difference and place it
     private float timeItShouldReach;
@@ -65,7 +65,7 @@ public class NoInputEnemy : Enemy, IEnemy
         }
         isRedLight = false;
 
-        if (lockedOptionsS)
+        if (lockedOptions)
         {
             optionsMode.LockOptions(false);
         }
@@ -169,7 +169,7 @@ public class NoInputEnemy : Enemy, IEnemy
         yield return new WaitForSeconds(time);
         TextFeedback.Instance.InitFeedback(0, "RED LIGHT!", gameObject, false, false, Color.red);
         yield return new WaitForSeconds(.2f);
-        lockedOptionsS = true;
+        lockedOptions = true;
         optionsMode.LockOptions(true);
         agent.ResetPath();
         oneAttack = true;
@@ -177,9 +177,9 @@ public class NoInputEnemy : Enemy, IEnemy
         spriteRenderer.sprite = RedSprite;
         yield return new WaitForSeconds(4);
         optionsMode.LockOptions(false);
-        lockedOptionsS = false;
-        float timeR = Random.Range(3, TimeBetweenMode); //lowest is 3
-        lastCoroutine = StartCoroutine(GreenRed(timeR));
+        lockedOptions = false;
+        float greenTime = Random.Range(3, TimeBetweenMode); //lowest is 3
+        lastCoroutine = StartCoroutine(GreenRed(greenTime));
     }
 
 }
@@ -205,7 +205,7 @@ class Stomper : MonoBehaviour, IPausable
         thisCol.enabled = true;
         starter = false;
         StartCoroutine(start());
-        StartCoroutine(colAc(3));
+        StartCoroutine(destroyCountdown(3));
     }
     private IEnumerator start()
     {
@@ -241,7 +241,7 @@ class Stomper : MonoBehaviour, IPausable
             lastAttack = Time.time;
         }
     }
-    private IEnumerator colAc(float time)
+    private IEnumerator destroyCountdown(float time)
     {
         float nextTime = time;
         if (!onPause)
@@ -253,7 +253,7 @@ class Stomper : MonoBehaviour, IPausable
             Destroy(gameObject);
         }
         yield return new WaitForSeconds(.1f);
-        StartCoroutine(colAc(nextTime));
+        StartCoroutine(destroyCountdown(nextTime));
 
     }
     public void OnPause()

@@ -16,7 +16,7 @@ public class ShadowEnemy : Enemy, IEnemy
     private Coroutine lastCoroutine;
     private float startingTime; //when he was open, when he should open, i need to calc the difference and place it
     private float timeItShouldReach;
-    private float timeRemain;
+    private float timeSinceLastAttack;
     private SpriteRenderer sprite;
     private BoxCollider2D agentCol;
 
@@ -86,7 +86,7 @@ public class ShadowEnemy : Enemy, IEnemy
     public override void Pause()
     {
         base.Pause();
-        timeRemain = Time.time - lastAttack;
+        timeSinceLastAttack = Time.time - lastAttack;
         if (lastCoroutine != null)
         {
             startingTime = Time.time;
@@ -98,7 +98,7 @@ public class ShadowEnemy : Enemy, IEnemy
     }
     public override void Continue()
     {
-        lastAttack = Time.time - timeRemain;
+        lastAttack = Time.time - timeSinceLastAttack;
         base.Continue();
         if (!isDashing)
         {

@@ -216,7 +216,7 @@ public class SkeletonEnemy : Enemy, IEnemy
             case SkeletonState.Attacking:
                 if (Vector2.Distance(transform.position, attackPos) < 0.1f)
                 {
-                    AttackS();
+                    Attack();
                 }
                 break;
             case SkeletonState.MovingBack:
@@ -244,7 +244,7 @@ public class SkeletonEnemy : Enemy, IEnemy
                 break;
         }
     }
-    private void AttackS()
+    private void Attack()
     {
         aSource.PlayOneShot(AudioManager.Instance.EnemyMeeleesPlayerSound);
         EnemyAttackClass enemyAttackClass = Instantiate(EntitiesAssets.instance.skeletonAttackPf, transform).AddComponent<EnemyAttackClass>();

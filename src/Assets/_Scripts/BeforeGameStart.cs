@@ -23,10 +23,10 @@ public class BeforeGameStart : MonoBehaviour
         {
             using (WebClient client = new WebClient())
             {
-                var GetVersion = await client.DownloadStringTaskAsync((System.Environment.GetEnvironmentVariable("UPDATES_URL") ?? "https://updates.example/") + "Version.txt");
-                var variable = GetVersion.Split(char.Parse(".")); // majorNumber.subnumber.subsubnumber
+                var versionText = await client.DownloadStringTaskAsync((System.Environment.GetEnvironmentVariable("UPDATES_URL") ?? "https://updates.example/") + "Version.txt");
+                var versionParts = versionText.Split(char.Parse(".")); // majorNumber.subnumber.subsubnumber
 
-                Version v = new Version(System.Convert.ToInt32(variable[0]), System.Convert.ToInt32(variable[1]), System.Convert.ToInt32(variable[2]));
+                Version v = new Version(System.Convert.ToInt32(versionParts[0]), System.Convert.ToInt32(versionParts[1]), System.Convert.ToInt32(versionParts[2]));
 
                 writeVersion(v.getVersion());
             }

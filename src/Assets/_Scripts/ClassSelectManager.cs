@@ -12,7 +12,7 @@ public class ClassSelectManager : MonoBehaviour
     [SerializeField] AudioClip clip;
 
     string FilePath;
-    string thisName = "";
+    string chosenClass = "";
     [SerializeField] Transform SureTransform;
     [SerializeField] Transform RogueChar;
     [SerializeField] Transform TankChar;
@@ -117,7 +117,7 @@ public class ClassSelectManager : MonoBehaviour
         {
             return;
         }
-        thisName = GameManager.RogueClassString;
+        chosenClass = GameManager.RogueClassString;
         StartCoroutine(Transition(true));
     }
 
@@ -127,7 +127,7 @@ public class ClassSelectManager : MonoBehaviour
         {
             return;
         }
-        thisName = GameManager.TankClassString;
+        chosenClass = GameManager.TankClassString;
         StartCoroutine(Transition(true));
     }
 
@@ -137,7 +137,7 @@ public class ClassSelectManager : MonoBehaviour
         {
             return;
         }
-        thisName = GameManager.PaladinClassString;
+        chosenClass = GameManager.PaladinClassString;
         StartCoroutine(Transition(true));
     }
 
@@ -147,7 +147,7 @@ public class ClassSelectManager : MonoBehaviour
         {
             return;
         }
-        thisName = GameManager.ThornClassString;
+        chosenClass = GameManager.ThornClassString;
         StartCoroutine(Transition(true));
     }
 
@@ -156,7 +156,7 @@ public class ClassSelectManager : MonoBehaviour
         {
             using (StreamWriter writer = new StreamWriter(fs))
             {
-                writer.Write(thisName);
+                writer.Write(chosenClass);
             }
         }
         StartCoroutine(delay());

@@ -9,7 +9,7 @@ public class Buff : MonoBehaviour, IResetable, IPausable
     private BuffInformation ThisBuffInfo; //Has its density of effects, like wich type of buff it is and how long it lastes
     private PlayerStats stats; //Players playerstats component
 
-    public delegate void OnBuffCreate(Buff expiredBuff);
+    public delegate void OnBuffCreate(Buff createdBuff);
     public static event OnBuffCreate created;
 
     public delegate void onBuffExpire(Buff expiredBuff);

@@ -22,13 +22,13 @@ public class StaffAbility : WeaponAbility
     {
         base.OnAbilityUse();
         Transform AbilityContainer = WeaponsAbilityManager.Instance.WeaponsAbilityStaticContainer;
-        Comet CometC = Instantiate(Comet, AbilityContainer).AddComponent<Comet>();
+        Comet comet = Instantiate(Comet, AbilityContainer).AddComponent<Comet>();
 
         Transform circle = Instantiate(HitBoxCirle, AbilityContainer);
         Vector3 _targetPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         circle.position = new Vector3(_targetPos.x, _targetPos.y, 0);
 
-        CometC.SetComet(_targetPos, circle);
+        comet.SetComet(_targetPos, circle);
     }
 
     private void OnDestroy()

@@ -60,12 +60,12 @@ public class TurtleSkill : InteractableSkill
 
         if (!setAbility.getOnCooldown() && Input.GetKeyDown(_keyCode))
         {
-            LifeStealBuffing();
+            TurtleUp();
             setAbility.SetOnCooldown();
         }
     }
 
-    private void LifeStealBuffing()
+    private void TurtleUp()
     {
         StartCoroutine(delay());
     }

@@ -263,15 +263,15 @@ public class QuestsManager : MonoBehaviour, ILoadSave
         QuestsDone++;
         completedQuest?.Invoke();
         activeQuest = null;
-        int quests = 0;
+        int emptySlots = 0;
         for (int i = 0; i < MaxQuests; i++)
         {
             if (questTable.Quest[i] == null)
             {
-                quests++;
+                emptySlots++;
             }
         }
-        if (quests == MaxQuests)
+        if (emptySlots == MaxQuests)
         {
             NoQuestsAvailableError.gameObject.SetActive(true);
         }

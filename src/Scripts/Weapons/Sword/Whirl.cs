@@ -12,10 +12,10 @@ internal class Whirl : MonoBehaviour
     private void Start()
     {
         thisCol = GetComponent<Collider2D>();
-        StartCoroutine(animationS(_animationTimer));
+        StartCoroutine(animationTicks(_animationTimer));
     }
 
-    IEnumerator animationS(float _animationTimer)
+    IEnumerator animationTicks(float _animationTimer)
     {
         damagedOnThisTick.Clear();
         TriggerShake();
@@ -26,7 +26,7 @@ internal class Whirl : MonoBehaviour
             Destroy(gameObject);
         }
 
-        StartCoroutine(animationS(_animationTimer - 0.4f));
+        StartCoroutine(animationTicks(_animationTimer - 0.4f));
     }
 
     void TriggerShake()

@@ -26,11 +26,11 @@ public class WhipAbility : WeaponAbility
             return;
         }
         isSpawning = false;
-        int CountToF = 9;
+        int circlesInRing = 9;
 
         int X_offSpawClc = -1; // to sapwn the Rign keep it starting in the middle 
         int Y_offSpawClc = 1;// to sapwn the Rign keep it starting in the middle 
-        for (int i = 0; i < CountToF; i++)
+        for (int i = 0; i < circlesInRing; i++)
         {
 
             if (i == 0)

@@ -63,12 +63,12 @@ public class TrapSkill: InteractableSkill
         
         if (!setAbility.getOnCooldown() && Input.GetKeyDown(_keyCode))
         {
-            SpawnShield();
+            SpawnTrap();
             setAbility.SetOnCooldown();
         }
     }
 
-    void SpawnShield()
+    void SpawnTrap()
     {
         Trap = Instantiate(skillsManager.TrapPf, skillsManager.SkillsProjectilePf);
         var mousePos = (UnityEngine.Vector2) Camera.main.ScreenToWorldPoint(Input.mousePosition);

@@ -65,6 +65,6 @@ public class MovementSpeedThornStacks : InteractableSkill
 
     private void MovementSpeedForStacks()
     {
-        ThornosManager.instance.getMovementSpeedWithStacks();
+        ThornosManager.instance.MovementSpeedForStacks();
     }
 }

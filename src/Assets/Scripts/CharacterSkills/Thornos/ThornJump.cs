@@ -79,7 +79,7 @@ public class ThornJump : InteractableSkill
         
         var realPos = (UnityEngine.Vector2) GetNavMesh.instance().getNearestNavMesh(mousePos);
         var jumpHitBox = Instantiate(SkillsAssets.Instance.JumpHitBoxThorn, SkillsAssets.Instance.SkillsProjectiles);
-        var jHB = jumpHitBox.AddComponent<JumpHitBox>();
+        var hitBoxScript = jumpHitBox.AddComponent<JumpHitBox>();
         jumpHitBox.position = realPos;
         
         GameManager.instance.lockAll(true);
@@ -89,7 +89,7 @@ public class ThornJump : InteractableSkill
         GameManager.instance.lockAll(false);
         
         
-        foreach (var h in new List<IDamageable>(jHB.Hit))
+        foreach (var h in new List<IDamageable>(hitBoxScript.Hit))
         {
             BuffsManager.Instance.InitBuff(BuffType.Thorn, 10);
         }

@@ -57,12 +57,12 @@ public class ThornStack : InteractableSkill
         
         if (!setAbility.getOnCooldown() && Input.GetKeyDown(_keyCode))
         {
-            SetHolyStone();
+            GainThornStack();
             setAbility.SetOnCooldown();
         }
     }
 
-    private void SetHolyStone()
+    private void GainThornStack()
     {
         BuffsManager.Instance.InitBuff(BuffType.Thorn, 10);
     }

@@ -66,11 +66,11 @@ public class ThornUltimateForm : InteractableSkill
 
     private void Form()
     {
-        var buff = BuffsManager.Instance;
+        var buffsManager = BuffsManager.Instance;
         
         for (int i = 0; i < 10; i++)
         {
-            buff.InitBuff(BuffType.Thorn, 10);
+            buffsManager.InitBuff(BuffType.Thorn, 10);
         }
 
         int ability = 0;

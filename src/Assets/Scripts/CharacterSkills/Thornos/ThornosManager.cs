@@ -66,18 +66,18 @@ public class ThornosManager : MonoBehaviour
     public void FrontalForStacks(int dmg)
     {
         var list = new List<Buff>(ThornStatList);
-        int count = dmg;
+        int totalDmg = dmg;
         foreach (var stat in list)
         {
-            count += dmg;
+            totalDmg += dmg;
             ThornStatList.Remove(stat);
             BuffsManager.Instance.RemoveBuffs(stat);
         }
         
-        Instantiate(SkillsAssets.Instance.FrontalParentThorn, GameManager.instance.Player).GetChild(0).AddComponent<Frontal>().SetDamage(count);
+        Instantiate(SkillsAssets.Instance.FrontalParentThorn, GameManager.instance.Player).GetChild(0).AddComponent<Frontal>().SetDamage(totalDmg);
     }
 
-    public void getMovementSpeedWithStacks()
+    public void MovementSpeedForStacks()
     {
         foreach (var buff in new List<Buff>(ThornStatList))
         {

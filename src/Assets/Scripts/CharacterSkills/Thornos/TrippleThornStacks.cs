@@ -57,12 +57,12 @@ public class TrippleThornStacks : InteractableSkill
         
         if (!setAbility.getOnCooldown() && Input.GetKeyDown(_keyCode))
         {
-            SetHolyStone();
+            GainThornStacks();
             setAbility.SetOnCooldown();
         }
     }
 
-    private void SetHolyStone()
+    private void GainThornStacks()
     {
         BuffsManager.Instance.InitBuff(BuffType.Thorn, 10);
         BuffsManager.Instance.InitBuff(BuffType.Thorn, 10);
