@@ -504,28 +504,22 @@ public class SkillsManager : MonoBehaviour, ILoadSave, IResetable
             switch (i)
             {
                 case 0:
-                    InteractableSkill interactableSkill = (InteractableSkill)skill;
-                    AbilityActive[0] = interactableSkill.getPosition();
+                    AbilityActive[0] = ((InteractableSkill)skill).getPosition();
                     break;
                 case 4:
-                    InteractableSkill interactableSkill2 = (InteractableSkill)skill;
-                    AbilityActive[1] = interactableSkill2.getPosition();
+                    AbilityActive[1] = ((InteractableSkill)skill).getPosition();
                     break;
                 case 6:
-                    InteractableSkill interactableSkill3 = (InteractableSkill)skill;
-                    AbilityActive[2] = interactableSkill3.getPosition();
+                    AbilityActive[2] = ((InteractableSkill)skill).getPosition();
                     break;
                 case 11:
-                    InteractableSkill interactableSkill4 = (InteractableSkill)skill;
-                    AbilityActive[3] = interactableSkill4.getPosition();
+                    AbilityActive[3] = ((InteractableSkill)skill).getPosition();
                     break;
                 case 12:
-                    InteractableSkill interactableSkill5 = (InteractableSkill)skill;
-                    AbilityActive[4] = interactableSkill5.getPosition();
+                    AbilityActive[4] = ((InteractableSkill)skill).getPosition();
                     break;
                 case 13:
-                    InteractableSkill interactableSkill6 = (InteractableSkill)skill;
-                    AbilityActive[5] = interactableSkill6.getPosition();
+                    AbilityActive[5] = ((InteractableSkill)skill).getPosition();
                     break;
             }
             data.AbilityActive = AbilityActive;

@@ -124,8 +124,7 @@ public static partial class GameScene
         bar.AddComponent<SpriteRenderer>().sprite = Art("EnemyHealthBar");
         Add<EnemyHealthBar>(hitbox, "bar", bar.transform);
         Obj(name + "Sprite", go.transform).AddComponent<SpriteRenderer>().sprite = Art(name);
-        var enemy = Add<T>(go, "whichEnemy", bestiary, "dmg", dmg, "Startinghealth", health, "attackSpeed", attackSpeed);
-        return enemy;
+        return Add<T>(go, "whichEnemy", bestiary, "dmg", dmg, "Startinghealth", health, "attackSpeed", attackSpeed);
     }
 
     static BoxCollider2D DungeonTrigger(GameObject go, float size)

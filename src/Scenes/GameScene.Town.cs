@@ -121,7 +121,7 @@ public static partial class GameScene
 
         // Portal to the dungeon
         var portal = TownBox(Obj("DungeonPortal", new Vector3(0, 2)), 0.4f, false, "Portal");
-        Obj("DungeonArrival", new Vector3(60, -2), portal.transform);
+        Obj("DungeonArrival", DungeonArrival, portal.transform);
         portal.AddComponent<Portal>();
 
         // Big dungeon: the portal (needs a RitualKey) and the ritual arena

@@ -225,9 +225,7 @@ internal class ShadowCopy : MonoBehaviour //for shadows
         Vector3 dir = (target.position - transform.position).normalized;
         float distance = (target.position - transform.position).magnitude;
         Ray2D midRay = new Ray2D(transform.position, dir);
-        Vector3 mid = midRay.GetPoint(distance + 2);
-
-        dashPoint = mid;
+        dashPoint = midRay.GetPoint(distance + 2);
         StartCoroutine(dash(0.8f));
 
     }

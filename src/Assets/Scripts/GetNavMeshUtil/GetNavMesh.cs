@@ -24,7 +24,7 @@ public sealed class GetNavMesh
     public Vector3 getRandomNavMesh(Vector3 origin, float dist)
     {
         NavMeshHit navHit;
-        NavMesh.SamplePosition((Vector3)(Random.insideUnitCircle * dist) + origin, out navHit, dist, -1);
+        NavMesh.SamplePosition((Vector3)(Random.insideUnitCircle * dist) + origin, out navHit, dist, NavMesh.AllAreas);
 
 
         return navHit.position;
@@ -35,7 +35,7 @@ public sealed class GetNavMesh
 
         NavMeshHit navHit;
 
-        if (NavMesh.SamplePosition((Vector3)(Random.insideUnitCircle.normalized * dist) + origin, out navHit, dist, -1))
+        if (NavMesh.SamplePosition((Vector3)(Random.insideUnitCircle.normalized * dist) + origin, out navHit, dist, NavMesh.AllAreas))
         {
 
             return navHit.position;
@@ -59,7 +59,7 @@ public sealed class GetNavMesh
     {
         float dist = 2f;
         NavMeshHit navHit;
-        if (NavMesh.SamplePosition(origin, out navHit, dist, -1))
+        if (NavMesh.SamplePosition(origin, out navHit, dist, NavMesh.AllAreas))
         {
             return navHit.position;
         }
@@ -69,7 +69,7 @@ public sealed class GetNavMesh
     private Vector3 RecursiveWarpToNearestNavMesh(Vector3 origin, float dist)
     {
         NavMeshHit navHit;
-        if (NavMesh.SamplePosition(origin, out navHit, dist, -1))
+        if (NavMesh.SamplePosition(origin, out navHit, dist, NavMesh.AllAreas))
         {
             return navHit.position;
         }

@@ -135,11 +135,11 @@ public class QuestsManager : MonoBehaviour, ILoadSave
             int QuestsLeftToMake;
             if (QuestsInTable == 0)
             {
-                QuestsLeftToMake = UnityEngine.Random.Range(1, 4 - QuestsInTable);
+                QuestsLeftToMake = UnityEngine.Random.Range(1, MaxQuests - QuestsInTable);
             }
             else
             {
-                QuestsLeftToMake = UnityEngine.Random.Range(0, 4 - QuestsInTable);
+                QuestsLeftToMake = UnityEngine.Random.Range(0, MaxQuests - QuestsInTable);
             }
 
             foreach (Tuple<string, List<Item>> recipe in table.GetRecipesNotUsed())
@@ -303,8 +303,7 @@ public class QuestsManager : MonoBehaviour, ILoadSave
         lastCompletedPf = null;
         if (queuedCompletes.Count > 0)
         {
-            int num = queuedCompletes.Count - 1;
-            StartCoroutine(QuestCompleteAnimation(queuedCompletes[num]));
+            StartCoroutine(QuestCompleteAnimation(queuedCompletes[queuedCompletes.Count - 1]));
         }
     }
 

@@ -105,8 +105,7 @@ public class WhipAbility : WeaponAbility
 
     private void SpawnWhipFireTrail(Vector2 pos) //Spawns the circles
     {
-        Transform AbilityContainer = WeaponsAbilityManager.Instance.WeaponsAbilityStaticContainer;
-        WhipFireTrail whipFireTrail = Instantiate(FireTrailPf, AbilityContainer).AddComponent<WhipFireTrail>();
+        WhipFireTrail whipFireTrail = Instantiate(FireTrailPf, WeaponsAbilityManager.Instance.WeaponsAbilityStaticContainer).AddComponent<WhipFireTrail>();
         whipFireTrail.transform.position = GetNavMesh.instance().getNearestNavMesh(pos);
     }
 }
