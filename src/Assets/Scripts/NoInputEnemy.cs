@@ -81,10 +81,6 @@ public class NoInputEnemy : Enemy, IEnemy
     }
     private void Update()
     {
-        if (onPause)
-        {
-            timeItShouldReach += Time.deltaTime;
-        }
         if (checkUpdateStop())
         {
             return;
@@ -150,7 +146,7 @@ public class NoInputEnemy : Enemy, IEnemy
         base.Continue();
         if (isActive)
         {
-            float timeRemaining = timeItShouldReach - Time.time;
+            float timeRemaining = timeItShouldReach - startingTime;
 
             if (timeRemaining < 0)
             {

@@ -58,10 +58,6 @@ public class ShadowEnemy : Enemy, IEnemy
     }
     private void Update()
     {
-        if (isDashing && onPause)
-        {
-            timeItShouldReach += Time.deltaTime;
-        }
         if (checkUpdateStop())
         {
             return;
@@ -105,7 +101,7 @@ public class ShadowEnemy : Enemy, IEnemy
             return;
         }
 
-        float timeRemaining = timeItShouldReach - Time.time;
+        float timeRemaining = timeItShouldReach - startingTime;
 
         if (timeRemaining < 0)
         {
